@@ -511,19 +511,19 @@ namespace PrivoTra.CalendarDemo {
 			appointment16.Text = "Meeting";
 			appointment17.BackColor = System.Drawing.Color.SpringGreen;
 			appointment17.BusyColor = System.Drawing.Color.Red;
-			appointment17.EndTerminator = PrivoTra.Calendars.AppTerminator.LineCross;
+			appointment17.EndTerminator = PrivoTra.Calendars.AppTerminator.Standard;
 			appointment17.Font = new System.Drawing.Font("Times New Roman", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(238)));
 			appointment17.ForeColor = System.Drawing.Color.DarkSlateGray;
 			appointment17.Text = "Room free";
 			appointment18.BackColor = System.Drawing.Color.Gainsboro;
-			appointment18.BeginTerminator = PrivoTra.Calendars.AppTerminator.DoubleVertical;
+			appointment18.BeginTerminator = PrivoTra.Calendars.AppTerminator.Standard;
 			appointment18.BusyColor = System.Drawing.Color.Magenta;
 			appointment18.EndTerminator = PrivoTra.Calendars.AppTerminator.Arrow;
 			appointment18.ForeColor = System.Drawing.Color.Gray;
 			appointment18.LinkWithNext = true;
 			appointment18.Text = "Second info";
 			appointment19.BackColor = System.Drawing.Color.Gainsboro;
-			appointment19.BeginTerminator = PrivoTra.Calendars.AppTerminator.DoubleHorizontal;
+			appointment19.BeginTerminator = PrivoTra.Calendars.AppTerminator.Standard;
 			appointment19.BusyColor = System.Drawing.Color.FromArgb(((int)(((byte)(192)))), ((int)(((byte)(0)))), ((int)(((byte)(192)))));
 			appointment19.ForeColor = System.Drawing.Color.Gray;
 			appointment19.LinkWithNext = true;
@@ -540,7 +540,7 @@ namespace PrivoTra.CalendarDemo {
 			this.resSched.DatesLabelColorSecond = System.Drawing.Color.DodgerBlue;
 			this.resSched.Dock = System.Windows.Forms.DockStyle.Top;
 			this.resSched.FirstDateTime = new System.DateTime(2010, 4, 17, 0, 0, 0, 0);
-			this.resSched.HoursResolution = PrivoTra.Calendars.HoursResolutions.TwoHalfHours;
+			this.resSched.HoursResolution = PrivoTra.Calendars.HoursResolutions.Two;
 			this.resSched.ImageList = this.imageList1;
 			this.resSched.LineColor = System.Drawing.Color.Goldenrod;
 			this.resSched.Location = new System.Drawing.Point(0, 0);
@@ -975,7 +975,7 @@ namespace PrivoTra.CalendarDemo {
 			if (oa == null || !Validate()) {
 				return;
 			}
-			using (AppointmentForm form = new AppointmentForm(cal)) {
+			using (AppointmentForm form = new AppointmentForm(Current)) {
 				form.Appointment = oa.Appointment;
 				if (form.ShowDialog(this) == DialogResult.OK) {
 					// Changes are accepted only on OK. Otherwise the using block disposes the
@@ -1058,6 +1058,7 @@ namespace PrivoTra.CalendarDemo {
 				// time.
 				this.cal.FirstDate = result.Date;
 				this.week.FirstDate = result.Date;
+				this.month.FirstDate = result.Date;
 			}
 		}
 

@@ -2091,12 +2091,12 @@ namespace PrivoTra.Calendars
 				{
 					string[] strs = Properties.Resources.StrHoursResolutions.Split('\n');
 					ContextMenuStrip menuStrip = null;
-					// Each bit of HoursResolutions is tried up to Week. The menu text for bit i is
+					// Each bit of HoursResolutions is tried up to MaxResolution. The menu text for bit i is
 					// line i of the resource string, so both lists must stay in the same order.
 					for (int i = 0; ; i++)
 					{ // load the available hours resolutions
 						HoursResolutions hr = (HoursResolutions)(1 << i);
-						if (hr > HoursResolutions.Week) break;
+						if (hr > MaxResolution) break;
 						if (!allowResolution(hr) || (AvailableResolutions & hr) == 0) continue;
 
 						if (menuStrip == null) menuStrip = new ContextMenuStrip();

@@ -801,7 +801,7 @@ namespace PrivoTra.Calendars
             // one visible resource.
             buttonAddNew.Enabled = ap == null && SelectedDateBegin != DateTime.MinValue && !Resources.Visible.NoResources;
             buttonRecurrenceList.Enabled = buttonRecurrence.Enabled = master != null;
-            buttonRecurrence.Checked = ap != null && ap.RecurrenceState != RecurrenceState.NotRecurring;
+            buttonRecurrence.Checked = ap != null && ap.RecurrenceState != RecurrenceState.NoRecurring;
             buttonPrivate.Checked = ap != null && ap.Private;
             buttonHighImportance.Checked = ap != null && ap.Importance == AppointmentImportance.High;
             buttonLowImportance.Checked = ap != null && ap.Importance == AppointmentImportance.Low;

@@ -2291,7 +2291,7 @@ namespace PrivoTra.Calendars
                     if (ap.dateStart.TimeOfDay >= ts1) down = true;
                 }
                 if (up) g.DrawImage(PrivoTra.Properties.Resources.MoreUp, width - PrivoTra.Properties.Resources.MoreUp.Width, InternalHeight - itemCount * hourTaskHeight - HorizontalScrollBarHeight - 1);
-                if (down) g.DrawImage(PrivoTra.Properties.Resources.MoreDown, width - PrivoTra.Properties.Resources.MoreUp.Width, InternalHeight - HorizontalScrollBarHeight - 8);
+                if (down) g.DrawImage(PrivoTra.Properties.Resources.MoreDown, width - PrivoTra.Properties.Resources.MoreDown.Width, InternalHeight - HorizontalScrollBarHeight - 8);
             }
         }
 

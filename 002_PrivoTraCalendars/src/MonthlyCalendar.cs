@@ -471,7 +471,7 @@ namespace PrivoTra.Calendars {
             }
 
             rect.Inflate(-1, -1);
-            PaintImageText(g, rect, r.GetImages(), ResourceImageAlign == TextAlign.ImageOnly ? ImageTextAlign.ImageOnly : ImageTextAlign.TextOnly,
+            PaintImageText(g, rect, r.GetImages(), ResourceImageAlign,
               r.Text, TextResourceAlign, null, Brh, false);
           }
 

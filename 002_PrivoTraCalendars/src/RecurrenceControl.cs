@@ -194,7 +194,7 @@ public  class RecurrenceControl : PatternControl
 
 		double hours;
 		TimeSpan duration;
-		if (double.TryParse(EndCombo.Text, out hours))
+		if (double.TryParse(str, out hours))
 			duration = TimeSpan.FromHours(hours);
 		else
 		if (!CalendarTools.TryParse(str, out duration))

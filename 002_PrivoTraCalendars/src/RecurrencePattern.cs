@@ -728,7 +728,7 @@ namespace PrivoTra.Calendars {
 				// A page number may exceed the stored page data by at most one, so the next page's
 				// data can be appended by SetDataV or SetDataH.
 				if(value<0 || value>this.DataV.Count)
-					throw new ArgumentOutOfRangeException(Properties.Resources.ExInvalidPageNumber);
+					throw new ArgumentOutOfRangeException(nameof(value), Properties.Resources.ExInvalidPageNumber);
 				this.verticalPageNumber = value;
 			}
 		}
@@ -739,7 +739,7 @@ namespace PrivoTra.Calendars {
 			}
 			set {
 				if(value<0 || value>this.DataH.Count)
-					throw new ArgumentOutOfRangeException(Properties.Resources.ExInvalidPageNumber);
+					throw new ArgumentOutOfRangeException(nameof(value), Properties.Resources.ExInvalidPageNumber);
 				this.horizontalPageNumber = value;
 			}
 		}

@@ -209,7 +209,7 @@ namespace PrivoTra.Calendars
         }
 
         [Category("Data"), Description("Gets or sets the image list index value of the image displayed on an resource rectangle.")]
-        [TypeConverter(typeof(ImageIndexConverter))]
+        [TypeConverter(typeof(PrivoTra.Forms.Design.ImageIndexConverter))]
         [Editor(typeof(ImageIndexEditor), typeof(System.Drawing.Design.UITypeEditor))]
         public int ImageIndex
         {

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Drawing.Printing;
 using System.Runtime.InteropServices;
-using PrivoTra.Design;
 using PrivoTra.Core;
 using System.Resources;
 using PrivoTra.Properties;

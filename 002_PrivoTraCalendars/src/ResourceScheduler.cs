@@ -1986,7 +1986,7 @@ namespace PrivoTra.Calendars
             }
 
             // Week starts are Sunday only for FirstSunday, and Monday otherwise.
-            DayOfWeek dw = (DayOfWeek)(getShowWeekNumbers() == FirstDayOfWeek.FirstSunday ? 0 : 1);
+            DayOfWeek dw = (DayOfWeek)(ShowWeekNumbers == FirstDayOfWeek.FirstSunday ? 0 : 1);
 
             boldLine = false;
             lbl = null;
@@ -2390,7 +2390,7 @@ namespace PrivoTra.Calendars
             }
 
 
-            DayOfWeek dw = (DayOfWeek)(getShowWeekNumbers() == FirstDayOfWeek.FirstSunday ? 0 : 1);
+            DayOfWeek dw = (DayOfWeek)(ShowWeekNumbers == FirstDayOfWeek.FirstSunday ? 0 : 1);
 
             if (!isWeekNumbers)
                 week = false;

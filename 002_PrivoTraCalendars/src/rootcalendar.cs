@@ -278,13 +278,13 @@ namespace PrivoTra.Calendars
         }
         
         /// <summary>
-        /// Dragging needs both a drag mode other than NoItems and the AllowAppointmentDrag behavior
+        /// Dragging needs both a drag mode other than None and the AllowAppointmentDrag behavior
         /// flag. Clearing either one turns it off.
         /// </summary>
         internal bool AllowAppointmentDragging
         {
             get{
-                return DragMode != AppointmentDragMode.NoItems && IsBehavior(BehaviorOptions.AllowAppointmentDrag);
+                return DragMode != AppointmentDragMode.None && IsBehavior(BehaviorOptions.AllowAppointmentDrag);
             }
         }
 

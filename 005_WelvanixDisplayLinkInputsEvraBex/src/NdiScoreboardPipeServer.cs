@@ -7,7 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using Welvanix.DisplayLink.CentralCore;
-using CTStream.Common;
+using LanviTia.StreamingScoreboard.CommonNetStd;
 using ProtoBuf;
 
 namespace Welvanix.DisplayLink.Inputs.EvraBex
@@ -84,7 +84,7 @@ namespace Welvanix.DisplayLink.Inputs.EvraBex
 
             try
             {
-                foreach (var pool in _activePools.Where(x=>x.Value && x.Key.PoolIdentifier >= PoolIdentifier.D1 && x.Key.PoolIdentifier <= PoolIdentifier.D4).ToList())
+                foreach (var pool in _activePools.Where(x=>x.Value && x.Key.PoolIdentifier >= PoolIdentifier.Aquatics1 && x.Key.PoolIdentifier <= PoolIdentifier.Aquatics4).ToList())
                 {
                     // Aquatic pools pass their enum value directly as the pool index. The
                     // multisport pools below are renumbered.
@@ -268,10 +268,10 @@ namespace Welvanix.DisplayLink.Inputs.EvraBex
                 }
 
                 // Now do the multisport timer
-                foreach (var pool in _activePools.Where(x => x.Value && x.Key.PoolIdentifier >= PoolIdentifier.M1 && x.Key.PoolIdentifier <= PoolIdentifier.M5).ToList())
+                foreach (var pool in _activePools.Where(x => x.Value && x.Key.PoolIdentifier >= PoolIdentifier.MultiSport1 && x.Key.PoolIdentifier <= PoolIdentifier.MultiSport5).ToList())
                 { 
-                    // Multisport pools are rebased to 1: M1 becomes 1 and M3 becomes 3.
-                    var poolId = (int?)(pool.Key.PoolIdentifier - PoolIdentifier.M1 + 1);
+                    // Multisport pools are rebased to 1: MultiSport1 becomes 1 and MultiSport3 becomes 3.
+                    var poolId = (int?)(pool.Key.PoolIdentifier - PoolIdentifier.MultiSport1 + 1);
                     var timer = pool.Key.TimerNumber - 1;
                     var hiddenSport = _core.GetDataItemFromClass("WELVANIX MultiSport", "MSD_HIDDEN_SPORT", poolId, null, timer);
 
@@ -341,11 +341,11 @@ namespace Welvanix.DisplayLink.Inputs.EvraBex
             _runningTimeTimer = new Timer(OnRunningTimeTimerRefresh, null, new TimeSpan(0, 0, 0, 5, 0), new TimeSpan(0, 0, 0, 0, 95));
             _laneDataTimer = new Timer(OnLaneDataTimer, null, new TimeSpan(0, 0, 0, 0, 250), new TimeSpan(0, 0, 0, 0, -1));
 
-            // Every pool except Invalid gets timers 1-4, and all start inactive. Only an
+            // Every pool except None gets timers 1-4, and all start inactive. Only an
             // ActivatePoolMessage from the client turns a pair on.
             foreach (PoolIdentifier pi in Enum.GetValues(typeof(PoolIdentifier)))
             {
-                if (pi == PoolIdentifier.Invalid)
+                if (pi == PoolIdentifier.None)
                     continue;
 
                 for (int i = 1; i <= 4; i++)
@@ -361,7 +361,7 @@ namespace Welvanix.DisplayLink.Inputs.EvraBex
 
             try
             {
-                foreach (var pool in _activePools.Where(x => x.Value && x.Key.PoolIdentifier >= PoolIdentifier.D1 && x.Key.PoolIdentifier <= PoolIdentifier.D4).ToList())
+                foreach (var pool in _activePools.Where(x => x.Value && x.Key.PoolIdentifier >= PoolIdentifier.Aquatics1 && x.Key.PoolIdentifier <= PoolIdentifier.Aquatics4).ToList())
                 {
                     var poolId = (int?) pool.Key.PoolIdentifier;
                     var timer = pool.Key.TimerNumber - 1;
@@ -405,9 +405,9 @@ namespace Welvanix.DisplayLink.Inputs.EvraBex
                 }
 
                 // Now do the multisport timer
-                foreach (var pool in _activePools.Where(x => x.Value && x.Key.PoolIdentifier >= PoolIdentifier.M1 && x.Key.PoolIdentifier <= PoolIdentifier.M5).ToList())
+                foreach (var pool in _activePools.Where(x => x.Value && x.Key.PoolIdentifier >= PoolIdentifier.MultiSport1 && x.Key.PoolIdentifier <= PoolIdentifier.MultiSport5).ToList())
                 {
-                    var poolId = (int?)(pool.Key.PoolIdentifier - PoolIdentifier.M1 + 1);
+                    var poolId = (int?)(pool.Key.PoolIdentifier - PoolIdentifier.MultiSport1 + 1);
                     var timer = pool.Key.TimerNumber - 1;
                     var hiddenSport = _core.GetDataItemFromClass("WELVANIX MultiSport", "MSD_HIDDEN_SPORT", poolId, null, timer);
 

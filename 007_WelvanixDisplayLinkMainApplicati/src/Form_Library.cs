@@ -252,6 +252,19 @@ namespace Welvanix.DisplayLink.MainApplicationBase
             treeListView1.Sort();
         }
 
+        /// <summary>
+        /// DockPanelSuite 3 has no such switch: while it is false, an auto-hide of the library is
+        /// turned back into docking on the same side.
+        /// </summary>
+        public bool CanAutoHide { get; set; } = true;
+
+        protected override void OnDockStateChanged(EventArgs e)
+        {
+            base.OnDockStateChanged(e);
+            if (!CanAutoHide && WeifenLuo.WinFormsUI.Docking.DockHelper.IsDockStateAutoHide(DockState))
+                DockState = WeifenLuo.WinFormsUI.Docking.DockHelper.ToggleAutoHideState(DockState);
+        }
+
         private void Form_Library_FormClosing(object sender, FormClosingEventArgs e)
         {
             // A user close only minimizes the panel, so the watcher and tree state live on. Other

@@ -215,7 +215,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                     // TimeSpan.MaxValue marks an infinite duration; the converter below shows it
                     // as N/A.
                     return (x as GraphicSequenceItem).DurationType
-                        == DurationType.DurationInfinity ? TimeSpan.MaxValue : (x as GraphicSequenceItem).DurationTime;
+                        == DurationType.RunToCompletion ? TimeSpan.MaxValue : (x as GraphicSequenceItem).DurationTime;
                 };
             objectListView1.GetColumn(2).AspectToStringConverter = delegate(object x)
             {
@@ -278,7 +278,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                 case "Duration":
                     // Video rows keep the duration read from the file and have no editable
                     // transition, so these editors are refused for them.
-                    if ((e.RowObject as GraphicSequenceItem).ItemType == SequenceItemType.VideoItem)
+                    if ((e.RowObject as GraphicSequenceItem).ItemType == SequenceItemType.Animation)
                     {
                         e.Cancel = true;
                         return;
@@ -294,7 +294,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                     e.Control = ctrlDurationEditor;
                     break;
                 case "Transition Time":
-                    if ((e.RowObject as GraphicSequenceItem).ItemType == SequenceItemType.VideoItem)
+                    if ((e.RowObject as GraphicSequenceItem).ItemType == SequenceItemType.Animation)
                     {
                         e.Cancel = true;
                         return;
@@ -307,7 +307,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                     e.Control = ctrlDurationEditor2;
                     break;
                 case "Incoming Transition":
-                    if ((e.RowObject as GraphicSequenceItem).ItemType == SequenceItemType.VideoItem)
+                    if ((e.RowObject as GraphicSequenceItem).ItemType == SequenceItemType.Animation)
                     {
                         e.Cancel = true;
                         return;
@@ -339,7 +339,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                 SequenceItemType sit = DisplayLink.CentralCore.GraphicSequence.GetSequenceType(newFileName);
                 // A name whose type is not supported cancels the edit, leaving both FileName and
                 // ItemType unchanged.
-                if (sit != SequenceItemType.NotSupported)
+                if (sit != SequenceItemType.None)
                 {
                     gsi.ItemType = sit;
                 }
@@ -451,7 +451,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
         {
             SequenceItemType sequenceItemType = GraphicSequence.GetSequenceType(fileInfo.FullName);
 
-            if (sequenceItemType == SequenceItemType.NotSupported)
+            if (sequenceItemType == SequenceItemType.None)
             {
                 return;
             }
@@ -465,7 +465,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
             graphicSequenceItem.FileName = fileInfo.FullName;
             graphicSequenceItem.ItemType = sequenceItemType;
 
-            if (sequenceItemType == SequenceItemType.StillImage)
+            if (sequenceItemType == SequenceItemType.Graphic)
             {
                 Form_ImageOptionsDialog imageOptionsForm = new Form_ImageOptionsDialog();
                 imageOptionsForm.GraphicFileName = fileInfo.FullName;
@@ -486,7 +486,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                     return;
                 }
             }
-            else if (sequenceItemType == SequenceItemType.VideoItem)
+            else if (sequenceItemType == SequenceItemType.Animation)
             {
                 // We need to figure out the duration of this video file.
                 DirectShowLib.IFilterGraph2 filterGraph = new DirectShowLib.FilterGraph() as DirectShowLib.IFilterGraph2;
@@ -509,18 +509,18 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                 // DirectShow reports duration in 100 ns units, 10,000,000 per second. The integer
                 // division truncates, so 95,000,000 units becomes 9 seconds.
                 long seconds = mediaLength / 10000000;
-                graphicSequenceItem.DurationType = DurationType.DurationTime;
+                graphicSequenceItem.DurationType = DurationType.Time;
                 graphicSequenceItem.DurationTime = new TimeSpan(0, 0, (Int32)seconds);
             }
 
             // Videos skip the options dialog; their duration comes from the file and their
             // transition is left as constructed.
-            if (sequenceItemType != SequenceItemType.VideoItem)
+            if (sequenceItemType != SequenceItemType.Animation)
             {
                 Form_SeqItemOptions seqItemOptionsForm = new Form_SeqItemOptions();
                 if (seqItemOptionsForm.ShowDialog() == DialogResult.OK)
                 {
-                    graphicSequenceItem.DurationType = DurationType.DurationTime;
+                    graphicSequenceItem.DurationType = DurationType.Time;
                     graphicSequenceItem.DurationTime = seqItemOptionsForm.Duration;
                     graphicSequenceItem.IncomingTransition = seqItemOptionsForm.Transition;
                     graphicSequenceItem.IncomingTransitionTime = seqItemOptionsForm.TransitionDuration;
@@ -554,7 +554,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
             e.MenuStrip = contextMenuStrip1;
 
             GraphicSequenceItem clickedItem = e.Model as GraphicSequenceItem;
-            if (clickedItem != null && clickedItem.ItemType == SequenceItemType.StillImage)
+            if (clickedItem != null && clickedItem.ItemType == SequenceItemType.Graphic)
             {
                 if (File.Exists((e.Model as GraphicSequenceItem).FileName))
                 {
@@ -746,7 +746,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                 GraphicSequenceItem graphicSequenceItem = new GraphicSequenceItem();
                 Int32 index;
 
-                if (sequenceItemType == SequenceItemType.StillImage)
+                if (sequenceItemType == SequenceItemType.Graphic)
                 {
                     Form_ImageOptionsDialog imageOptionsForm = new Form_ImageOptionsDialog();
                     imageOptionsForm.GraphicFileName = openFileDialog.FileName;
@@ -764,7 +764,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                         return;
                     }
                 }
-                else if (sequenceItemType == SequenceItemType.VideoItem)
+                else if (sequenceItemType == SequenceItemType.Animation)
                 {
                     // We need to figure out the duration of this video file.
                     DirectShowLib.IFilterGraph2 filterGraph = new DirectShowLib.FilterGraph() as DirectShowLib.IFilterGraph2;
@@ -785,10 +785,10 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                     // Same conversion as in addItemFromDrop: 100 ns units to whole seconds,
                     // truncated.
                     long seconds = mediaLength / 10000000;
-                    graphicSequenceItem.DurationType = DurationType.DurationTime;
+                    graphicSequenceItem.DurationType = DurationType.Time;
                     graphicSequenceItem.DurationTime = new TimeSpan(0, 0, (Int32)seconds);
                     // Videos get no incoming transition.
-                    graphicSequenceItem.IncomingTransition = Transition.NoTransition;
+                    graphicSequenceItem.IncomingTransition = Transition.None;
                 }
 
                 index = -1;
@@ -806,13 +806,13 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                 graphicSequenceItem.FileName = openFileDialog.FileName;
                 graphicSequenceItem.ItemType = sequenceItemType;
                 graphicSequenceItem.ImageDisplayInfo = imageDisplayInfo;
-                if (sequenceItemType != SequenceItemType.VideoItem)
+                if (sequenceItemType != SequenceItemType.Animation)
                 {
                     Form_SeqItemOptions seqItemOptionsForm = new Form_SeqItemOptions();
 
                     if (seqItemOptionsForm.ShowDialog() == DialogResult.OK)
                     {
-                        graphicSequenceItem.DurationType = DurationType.DurationTime;
+                        graphicSequenceItem.DurationType = DurationType.Time;
                         graphicSequenceItem.DurationTime = seqItemOptionsForm.Duration;
                         graphicSequenceItem.IncomingTransition = seqItemOptionsForm.Transition;
                         graphicSequenceItem.IncomingTransitionTime = seqItemOptionsForm.TransitionDuration;
@@ -861,13 +861,13 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                 ImageDisplayInfo imageDisplayInfo = new ImageDisplayInfo();
                 GraphicSequenceItem graphicSequenceItem = new GraphicSequenceItem();
 
-                graphicSequenceItem.DurationType = DurationType.DurationTime;
+                graphicSequenceItem.DurationType = DurationType.Time;
                 // Defaults of one second and no transition; templates and still images overwrite
                 // them from the options dialog.
                 graphicSequenceItem.DurationTime = new TimeSpan(0, 0, 1);
-                graphicSequenceItem.IncomingTransition = Transition.NoTransition;
+                graphicSequenceItem.IncomingTransition = Transition.None;
 
-                if (sequenceItemType == SequenceItemType.StillImage)
+                if (sequenceItemType == SequenceItemType.Graphic)
                 {
                     Form_ImageOptionsDialog imageOptionsForm = new Form_ImageOptionsDialog();
                     imageOptionsForm.GraphicFileName = openFileDialog.FileName;
@@ -885,7 +885,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                         return;
                     }
                 }
-                else if (sequenceItemType == SequenceItemType.VideoItem)
+                else if (sequenceItemType == SequenceItemType.Animation)
                 {
                     // We need to figure out the duration of this video file.
                     DirectShowLib.IFilterGraph2 filterGraph = new DirectShowLib.FilterGraph() as DirectShowLib.IFilterGraph2;
@@ -905,19 +905,19 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                     media_seeking.GetDuration(out mediaLength);
                     // Same conversion: 100 ns units to whole seconds, truncated.
                     long seconds = mediaLength / 10000000;
-                    graphicSequenceItem.DurationType = DurationType.DurationTime;
+                    graphicSequenceItem.DurationType = DurationType.Time;
                     graphicSequenceItem.DurationTime = new TimeSpan(0, 0, (Int32)seconds);
                 }
 
                 graphicSequenceItem.FileName = openFileDialog.FileName;
                 graphicSequenceItem.ItemType = sequenceItemType;
                 graphicSequenceItem.ImageDisplayInfo = imageDisplayInfo;
-                if (sequenceItemType != SequenceItemType.VideoItem)
+                if (sequenceItemType != SequenceItemType.Animation)
                 {
                     Form_SeqItemOptions seqItemOptionsForm = new Form_SeqItemOptions();
                     if (seqItemOptionsForm.ShowDialog() == DialogResult.OK)
                     {
-                        graphicSequenceItem.DurationType = DurationType.DurationTime;
+                        graphicSequenceItem.DurationType = DurationType.Time;
                         graphicSequenceItem.DurationTime = seqItemOptionsForm.Duration;
                         graphicSequenceItem.IncomingTransition = seqItemOptionsForm.Transition;
                         graphicSequenceItem.IncomingTransitionTime = seqItemOptionsForm.TransitionDuration;
@@ -945,14 +945,14 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                 // are not sent from here.
                 switch (graphicSequenceItem.ItemType)
                 {
-                    case SequenceItemType.VideoItem:
+                    case SequenceItemType.Animation:
                         break;
-                    case SequenceItemType.NotSupported:
+                    case SequenceItemType.None:
                         break;
                     case SequenceItemType.Template:
                         core.SendTemplateToGraphicsOutput(0, graphicSequenceItem.FileName, false);
                         break;
-                    case SequenceItemType.StillImage:
+                    case SequenceItemType.Graphic:
                         core.SendGraphicToGraphicsOutput(0, graphicSequenceItem.FileName, graphicSequenceItem.ImageDisplayInfo.ImageDisplayMode,
                             graphicSequenceItem.ImageDisplayInfo.Alignment,
                             graphicSequenceItem.ImageDisplayInfo.Offset, graphicSequenceItem.ImageDisplayInfo.Scale,

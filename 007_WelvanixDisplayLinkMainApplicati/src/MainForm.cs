@@ -87,7 +87,8 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                 StatusLabelScheduler.Visible = false;
             }
 
-            foreach (var outputManager in core.ActiveGraphicsOutputs)
+            // The Light build has no active displays panel to put the outputs' displays in.
+            foreach (var outputManager in allActiveDisplays == null ? Enumerable.Empty<CentralCore.GraphicsOutputManager>() : core.ActiveGraphicsOutputs)
             {
                 allActiveDisplays.Controls.Add(outputManager.ActiveDisplay);
                 outputManager.ActiveDisplay.ZoomChanged = allActiveDisplays.ZoomChanged;
@@ -299,7 +300,10 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                     else
                     {
                         MessageBox.Show("You must accept the TERMS OF USE to use DisplayLink Plus");
-                        Application.Exit();
+                        // Closed once shown: exiting the application while its main form loads
+                        // leaves Application.Run with a disposed form.
+                        mustExit = true;
+                        return;
                     }
                 }
 

@@ -5,6 +5,8 @@ using Welvanix.DisplayLink.Interfaces.DataRouter;
 using Welvanix.DisplayLink.Interfaces.GraphicsOutput;
 
 namespace Welvanix.DisplayLink.CentralCore {
+    using Graphics = System.Drawing.Graphics;
+
     /// <summary>
     /// Tile for the graphics output at _index. Commands are only raised as events, except zoom,
     /// which also sets VideoResize on the output.

@@ -106,7 +106,7 @@ namespace Welvanix.DisplayLink.CentralCore
         /// A registered input module takes priority over the built-in "Core Items" names. An
         /// unknown class or an unknown core code returns the empty string.
         /// </summary>
-        public string GetDataItemFromClass(string className, string code, int? source, int? index, int? repeatOffset, string options)
+        public string GetDataItemFromClass(string className, string code, int? source, int? index, int? repeatOffset, string options = null)
         {
             string ret = string.Empty;
 
@@ -304,7 +304,6 @@ namespace Welvanix.DisplayLink.CentralCore
                 }
                 catch (COMException)
                 {
-                    return;
                 }
             }
             INdiVirtual dlvn = PluginLoader.GetNdiVideo();
@@ -472,7 +471,7 @@ namespace Welvanix.DisplayLink.CentralCore
                                 IGraphicsOutputWithOverlay giwo = (IGraphicsOutputWithOverlay)Activator.CreateInstance(type);
                                 if (giwo.InitializeOutput(width, height, pitch, outputColor, position, outputDevice, true))
                                 {
-                                    GraphicsOutputManager man = new GraphicsOutputManager(this, giwo, index, true);
+                                    GraphicsOutputManager man = new GraphicsOutputManager(this, giwo, ActiveGraphicsOutputs.Count, true);
                                     man.Name = name;
                                     man.ScheduleEnabled = scheduleEnabled;
                                     man.OnScheduleEnabledChanged += new EventHandler<BooleanEventArgs>(graphicsMan_OnScheduleEnabledChanged);
@@ -491,7 +490,7 @@ namespace Welvanix.DisplayLink.CentralCore
                                 IGraphicsOutput ngo = (IGraphicsOutput)Activator.CreateInstance(type);
                                 if (ngo.InitializeOutput(width, height, pitch, outputColor, position, outputDevice))
                                 {
-                                    GraphicsOutputManager man = new GraphicsOutputManager(this, ngo, index, false);
+                                    GraphicsOutputManager man = new GraphicsOutputManager(this, ngo, ActiveGraphicsOutputs.Count, false);
                                     man.Name = name;
                                     man.ScheduleEnabled = scheduleEnabled;
                                     man.OnScheduleEnabledChanged += new EventHandler<BooleanEventArgs>(graphicsMan_OnScheduleEnabledChanged);
@@ -615,7 +614,7 @@ namespace Welvanix.DisplayLink.CentralCore
                     // are then used instead of the defaults.
                     if (File.Exists(Path.Combine(folderPath, "lib.cache")))
                     {//is librarydisplayer graphic
-                        string graphicFileName = Path.GetFileName(fileName);
+                        string graphicFileName = Path.GetFullPath(fileName);
                         FolderMetadata fmData = FolderMetadata.LoadFromFile(Path.Combine(folderPath, "lib.cache"));
                         FileMetadata fileData = null;
                         if (fmData.fileMetadata.TryGetValue(graphicFileName, out fileData))

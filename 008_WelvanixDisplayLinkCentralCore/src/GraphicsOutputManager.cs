@@ -2193,7 +2193,7 @@ namespace Welvanix.DisplayLink.CentralCore
             currentOverlayFullGraphic = ImageFast.FromFile(graphicFileName) as Bitmap;
             if (currentOverlayFullGraphic != null)
             {
-                this.redNormValue = redNormValue;
+                this.overlayRedNormValue = redNormValue;
                 currentOverlayFullGraphic = CreateGraphicRendering(currentOverlayFullGraphic, imageDisplayMode, aligment, fillColor,
                                                         DisplaySize);
 
@@ -2311,13 +2311,16 @@ namespace Welvanix.DisplayLink.CentralCore
                 // the PictureBox.
                 if (mediaEvt != null)
                     mediaEvt.SetNotifyWindow(IntPtr.Zero, 49152, IntPtr.Zero);
-                Marshal.ReleaseComObject(filterGraph);
+                // The DirectShow stand-in's graph is no COM object; there is nothing to release.
+                if (Marshal.IsComObject(filterGraph))
+                    Marshal.ReleaseComObject(filterGraph);
                 filterGraph = null;
             }
 
             if (sampleGrabber != null)
             {
-                Marshal.ReleaseComObject(sampleGrabber);
+                if (Marshal.IsComObject(sampleGrabber))
+                    Marshal.ReleaseComObject(sampleGrabber);
                 sampleGrabber = null;
             }
         }

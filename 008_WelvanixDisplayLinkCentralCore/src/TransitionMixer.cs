@@ -4,6 +4,8 @@ using System.Drawing.Imaging;
 
 namespace Welvanix.DisplayLink.CentralCore
 {
+    using Graphics = System.Drawing.Graphics;
+
     /// <summary>
     /// Builds one frame between two frames; percent runs from 0, where only the old frame shows, to
     /// 1, where the transition is done.

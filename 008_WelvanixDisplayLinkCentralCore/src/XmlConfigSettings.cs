@@ -152,6 +152,14 @@ public class XmlConfigSettings : IConfigSettings
         Wrapper(() => settings.RemoveSection(section));
     }
 
+    public bool GetValue(string section, string entry, bool defaultValue) => GetValueWrapper(settings.GetValue, section, entry, defaultValue);
+
+    public double GetValue(string section, string entry, double defaultValue) => GetValueWrapper(settings.GetValue, section, entry, defaultValue);
+
+    public int GetValue(string section, string entry, int defaultValue) => GetValueWrapper(settings.GetValue, section, entry, defaultValue);
+
+    public string GetValue(string section, string entry, string defaultValue) => GetValueWrapper(settings.GetValue, section, entry, defaultValue);
+
     // Private Functions
     private T GetValueWrapper<T>(Func<string, string, T, T> func, string section, string entry, T defaultValue)
     {

@@ -129,7 +129,12 @@ namespace Welvanix.DisplayLink.Inputs.ZalbeTra {
             incPort.DataBits = 8;
             incPort.Parity = Parity.None;
             incPort.StopBits = StopBits.One;
-            incPort.ParityReplace = 0x00;
+            try {
+                incPort.ParityReplace = 0x00;
+            }
+            catch (NotImplementedException) {
+                // Mono's SerialPort has no parity replacement; its ports never replace bytes.
+            }
             // The handler is attached before the port is opened, so no bytes that arrive right
             // after Open are missed.
             incPort.DataReceived += DataRcvd;
@@ -1039,7 +1044,13 @@ namespace Welvanix.DisplayLink.Inputs.ZalbeTra {
                 return;
             }
             incPort.Read(buffer, 0, buffer.Length);
+            ProcessBytes(buffer);
+        }
 
+        /// <summary>
+        /// Decodes bytes as they came from the console's port.
+        /// </summary>
+        internal void ProcessBytes(byte[] buffer) {
             foreach (byte nByte in buffer) {
                 // Every byte, including the length and checksum bytes, goes through the
                 // stream-level decoder, because its position counter must advance once per byte.

@@ -304,6 +304,11 @@ namespace Welvanix.DisplayLink.Inputs.SelreRen
             }
 
             incPort.Read(data, 0, data.Length);
+            ProcessBytes(data);
+        }
+
+        internal void ProcessBytes(byte[] data)
+        {
             for (var i = 0; i < data.Length; i++)
             {
                 var preProc = data[i];

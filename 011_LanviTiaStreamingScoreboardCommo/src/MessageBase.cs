@@ -14,6 +14,8 @@ namespace LanviTia.StreamingScoreboard.CommonNetStd
     [ProtoInclude(105, typeof(DivingDataMessage))]
     [ProtoInclude(106, typeof(WaterPoloTimesMessage))]
     [ProtoInclude(107, typeof(WaterPoloDataMessage))]
+    [ProtoInclude(108, typeof(ApiVersionNumberMessage))]
+    [ProtoInclude(109, typeof(LeaderboardMessage))]
     public abstract class MessageBase
     {
         #region Public Properties

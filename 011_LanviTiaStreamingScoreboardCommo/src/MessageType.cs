@@ -13,6 +13,8 @@ namespace LanviTia.StreamingScoreboard.CommonNetStd
         ActivatePool,
         DivingDataMessage,
         WaterPoloTimesMessage,
-        WaterPoloDataMessage
+        WaterPoloDataMessage,
+        ApiVersionNumberMessage,
+        LeaderboardMessage
     }
 }

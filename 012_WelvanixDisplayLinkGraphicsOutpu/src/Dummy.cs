@@ -2,12 +2,13 @@ using System;
 using System.Drawing;
 using Welvanix.DisplayLink.Interfaces.GraphicsOutput;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 
 namespace Welvanix.DisplayLink.GraphicsOutputs.Dummy
 {
 	/// <summary>
-	/// Output that accepts every setup value and command and reports success without drawing
-	/// anything.
+	/// Output that accepts every setup value and command and reports success, drawing only into
+	/// its own bitmap.
 	/// </summary>
 	[ModuleName("Generic Output")]
 	public class Dummy : IGraphicsOutput
@@ -51,6 +52,7 @@ namespace Welvanix.DisplayLink.GraphicsOutputs.Dummy
 
 		public bool ClearDisplay()
 		{
+			memDC?.Clear(Color.Black);
 			return true;
 		}
 
@@ -67,6 +69,7 @@ namespace Welvanix.DisplayLink.GraphicsOutputs.Dummy
 
 		public bool DisplayBitmap(Bitmap bitmap, float redNormValue)
 		{
+			memDC?.DrawImage(bitmap, 0, 0, Width, Height);
 			return true;
 		}
 
@@ -90,13 +93,12 @@ namespace Welvanix.DisplayLink.GraphicsOutputs.Dummy
 
 		public object GetAllocator()
 		{
-			// Each call returns a fresh object.
-			return new object();
+			// There is no VMR-9 surface allocator here: video takes the sample-grabber path.
+			throw new COMException("No VMR-9 surface allocator", unchecked((int)0x80004001));
 		}
 
 		public Bitmap GetBitmap()
 		{
-			// Nothing here ever assigns memBmp or memDC, so these getters return null.
 			return memBmp;
 		}
         	
@@ -117,8 +119,8 @@ namespace Welvanix.DisplayLink.GraphicsOutputs.Dummy
 		}
 
 		/// <summary>
-		/// Stores the size, pitch and colour mode, ignores position and device, and always
-		/// succeeds.
+		/// Stores the size, pitch and colour mode, makes the bitmap the output is drawn into,
+		/// ignores position and device, and always succeeds.
 		/// </summary>
 		public bool InitializeOutput(int width, int height, double pitch, OutputColor outputColor, Point position, int outputDevice)
 		{
@@ -126,6 +128,8 @@ namespace Welvanix.DisplayLink.GraphicsOutputs.Dummy
 			Width = width;
 			Height = height;
 			Pitch = pitch;
+			memBmp = new Bitmap(width, height);
+			memDC = Graphics.FromImage(memBmp);
 			return true;
 		}
 

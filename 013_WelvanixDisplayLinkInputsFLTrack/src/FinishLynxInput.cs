@@ -260,6 +260,11 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 		{
 			var readBuffer = new byte[((SerialPort) sender).BytesToRead];
 			((SerialPort) sender).Read(readBuffer, 0, readBuffer.Length);
+			ProcessBytes(readBuffer);
+		}
+
+		internal void ProcessBytes(byte[] readBuffer)
+		{
 			foreach (var t in readBuffer)
 			{
 				if (_inPacket)

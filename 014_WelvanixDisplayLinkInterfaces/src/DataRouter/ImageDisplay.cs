@@ -1,0 +1,17 @@
+namespace Welvanix.DisplayLink.Interfaces.DataRouter
+{
+    public enum ImageDisplayMode
+    {
+        Zoom,
+        Crop,
+        PositionSized,
+        KeepAspectRather
+    }
+
+    public enum ImageAlignment
+    {
+        TopLeft,
+        Center,
+        BottomRight
+    }
+}
