@@ -2534,6 +2534,19 @@ namespace PrivoTra.Calendars
 			if (!args.TextFitted) noFittedAps.Add(args.Appointment);
 		} // InvokePaintAppointment(PaintAppointmentEventArgs args)
 
+		/// <summary>
+		/// Paints the appointments, the unselected ones first, so that the selected ones stay on top.
+		/// </summary>
+		internal void InvokePaintAppointments(Graphics g, IEnumerable<Appointment> aps)
+		{
+			foreach (Appointment ap in aps)
+				if (!ap.Selected)
+					InvokePaintAppointment(new PaintAppointmentEventArgs(g, ap));
+			foreach (Appointment ap in aps)
+				if (ap.Selected)
+					InvokePaintAppointment(new PaintAppointmentEventArgs(g, ap));
+		}
+
 		[
 		Browsable(false),
 		DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Globalization;
 using System.Windows.Forms;
+using PrivoTra.Core;
 
 namespace PrivoTra.Calendars
 {
@@ -157,6 +158,28 @@ namespace PrivoTra.Calendars
 		public static void CheckScroll(ScrollBar scroll, bool enabled)
 		{
 			scroll.Enabled = enabled && scroll.Maximum - scroll.Minimum + 1 > scroll.LargeChange;
+		}
+
+		/// <summary>
+		/// True when the thumb stands within a seventh of either end of the scroll bar's range: the
+		/// calendars then recentre their window of scroll positions.
+		/// </summary>
+		public static bool IsNearEnd(ScrollBar scroll)
+		{
+			int pos = scroll.Value - scroll.Minimum;
+			int range = scroll.Maximum - scroll.Minimum;
+			return pos <= range / 7 || pos + scroll.LargeChange >= range - range / 7;
+		}
+
+		/// <summary>
+		/// Throws when either end of a range of dates to show is not set.
+		/// </summary>
+		public static void CheckDateRange(DateTime dateFrom, DateTime dateTo)
+		{
+			if (dateFrom == DateTime.MinValue)
+				throw new ArgumentUnexpectedValueException("dateFrom");
+			if (dateTo == DateTime.MinValue)
+				throw new ArgumentUnexpectedValueException("dateTo");
 		}
 
 		public static GraphicsPath RoundedRectangle(int x, int y, int width, int height, int radius)

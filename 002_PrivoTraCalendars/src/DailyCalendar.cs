@@ -1604,17 +1604,9 @@ namespace PrivoTra.Calendars
             }
             else if (AllowDateChange)
             {
-                int pos = hScroll.Value - hScroll.Minimum;
-                int range = hScroll.Maximum - hScroll.Minimum;
-
-                bool sizeChanged = false;
                 // When the thumb ends within a seventh of either end of the window, the window is
                 // recentred.
-                if (pos <= range / 7)
-                    sizeChanged = true;
-                if (pos + hScroll.LargeChange >= range - range / 7)
-                    sizeChanged = true;
-                if (sizeChanged)
+                if (CalendarTools.IsNearEnd(hScroll))
                     initScrollBars();
             }
         }
@@ -1631,10 +1623,7 @@ namespace PrivoTra.Calendars
         /// </param>
         public override void EnsureVisible(DateTime dateFrom, DateTime dateTo, int resourceIdx)
         {
-            if (dateFrom == DateTime.MinValue)
-                throw new ArgumentUnexpectedValueException("dateFrom");
-            if (dateTo == DateTime.MinValue)
-                throw new ArgumentUnexpectedValueException("dateTo");
+            CalendarTools.CheckDateRange(dateFrom, dateTo);
 
             if (resourceIdx >= 0)
             {
@@ -2639,14 +2628,7 @@ namespace PrivoTra.Calendars
 
                 // paint appointments that are not all day events
                 PaintShadows(g, CurrentHours, MarkerWidth, false);
-                // and then not selected
-                foreach (Appointment ap in CurrentHours)
-                    if (!ap.Selected)
-                        InvokePaintAppointment(new PaintAppointmentEventArgs(g, ap));
-                // selected ones are always busily part, so at last - or they aren't anyway.
-                foreach (Appointment ap in CurrentHours)
-                    if (ap.Selected)
-                        InvokePaintAppointment(new PaintAppointmentEventArgs(g, ap));
+                InvokePaintAppointments(g, CurrentHours);
             }
         }
 

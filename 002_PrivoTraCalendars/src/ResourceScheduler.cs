@@ -2655,13 +2655,7 @@ namespace PrivoTra.Calendars
             PaintShadows(g, CurrentApps, 5, true);
             // Unselected appointments are drawn before selected ones so selected ones are on top,
             // matching HitAppointmentTest.
-            foreach (Appointment ap in CurrentApps)
-                if (!ap.Selected)
-                    InvokePaintAppointment(new PaintAppointmentEventArgs(g, ap));
-
-            foreach (Appointment ap in CurrentApps)
-                if (ap.Selected)
-                    InvokePaintAppointment(new PaintAppointmentEventArgs(g, ap));
+            InvokePaintAppointments(g, CurrentApps);
 
             if (ConnectorStyle == ConnectorStyle.Arrow)
                 paintArrowLinks(g);

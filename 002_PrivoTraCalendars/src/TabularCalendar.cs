@@ -439,10 +439,7 @@ namespace PrivoTra.Calendars
 		/// </summary>
 		public override void EnsureVisible(DateTime dateFrom, DateTime dateTo, int resourceIdx)
 		{
-			if (dateFrom == DateTime.MinValue)
-				throw new ArgumentUnexpectedValueException("dateFrom");
-			if (dateTo == DateTime.MinValue)
-				throw new ArgumentUnexpectedValueException("dateTo");
+			CalendarTools.CheckDateRange(dateFrom, dateTo);
 
 			// An end on midnight is exclusive: Monday 0:00 to Tuesday 0:00 is Monday only.
 			DateTime last = dateTo;
@@ -519,12 +516,9 @@ namespace PrivoTra.Calendars
 				setFirst(scrollBase.AddDays(7 * args.NewValue), false);
 			else
 			{
-				ScrollBar sb = Scroll;
-				int pos = sb.Value - sb.Minimum;
-				int range = sb.Maximum - sb.Minimum;
 				// When the thumb ends within a seventh of either end of the window, the window is
 				// recentred.
-				if (pos <= range / 7 || pos + sb.LargeChange >= range - range / 7)
+				if (CalendarTools.IsNearEnd(Scroll))
 					initScrollBars();
 			}
 		}
@@ -700,13 +694,7 @@ namespace PrivoTra.Calendars
 		{
 			List<Appointment> aps = SortedItems;
 			PaintShadows(g, aps, 3, true);
-			// Selected appointments are painted last, so they stay on top.
-			foreach (Appointment ap in aps)
-				if (!ap.Selected)
-					InvokePaintAppointment(new PaintAppointmentEventArgs(g, ap));
-			foreach (Appointment ap in aps)
-				if (ap.Selected)
-					InvokePaintAppointment(new PaintAppointmentEventArgs(g, ap));
+			InvokePaintAppointments(g, aps);
 
 			Image more = PrivoTra.Properties.Resources.MoreDown;
 			for (int d = 0; d < 7 * VisibleWeeks; d++)

@@ -108,39 +108,17 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 		}
 	}
 
-	internal class FinishLynxInput : TrackAndFieldInputBase
+	internal class FinishLynxInput : TrackAndFieldInputBase<FLResultLine>
 	{
 		private readonly List<byte> _dataPacket = new List<byte>();
-		private string _eventTitle;
 		private bool _inPacket;
 		private string _resultsOfficial;
 		private string _runningTime;
-		private BindingList<FLResultLine> _results = new BindingList<FLResultLine>();
-
-		internal override IBindingList Results
-		{
-			get { return _results; }
-			set { _results = (BindingList<FLResultLine>) value; }
-		}
-
 		public FinishLynxInput(string portName) : base(portName)
 		{
 			EventTitle = string.Empty;
 			ResultsOfficial = string.Empty;
 			InitSettings();
-		}
-
-		public string EventTitle
-		{
-			get { return _eventTitle; }
-			set
-			{
-				if (_eventTitle != value)
-				{
-					_eventTitle = value;
-					RaisePropertyChanged("EventTitle");
-				}
-			}
 		}
 
 		public string ResultsOfficial
@@ -171,10 +149,7 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 
 		internal override void InitSettings()
 		{
-			DisplayTime = Dlc.Config.GetValue("FLTrackAndField", "DisplayTime_FL", 0.5d);
-			DisplayMode = Dlc.Config.GetValue("FLTrackAndField", "DisplayMode_FL", 0);
-			Cutoff = Dlc.Config.GetValue("FLTrackAndField", "CutOff_FL", 1);
-			ResultsPerFrame = Dlc.Config.GetValue("FLTrackAndField", "ItemCount_FL", 1);
+			InitSettings("FL");
 		}
 
 		public string GetDataItem(string code, int? source, int? index, string options)
@@ -240,30 +215,17 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 
 		internal override void SetupComPort(string portName)
 		{
-			IncPort = new SerialPort
+			AttachPort(new SerialPort
 			{
 				BaudRate = 115200,
 				DataBits = 8,
 				Parity = Parity.None,
 				ParityReplace = 0,
 				StopBits = StopBits.One
-			};
-			IncPort.DataReceived += DataRcvd;
-			if ((portName != null) && (!String.IsNullOrEmpty(portName)) && (portName.StartsWith("COM", StringComparison.Ordinal)))
-			{
-				IncPort.PortName = portName;
-				OpenPort();
-			}
+			}, portName);
 		}
 
-		private void DataRcvd(object sender, SerialDataReceivedEventArgs e)
-		{
-			var readBuffer = new byte[((SerialPort) sender).BytesToRead];
-			((SerialPort) sender).Read(readBuffer, 0, readBuffer.Length);
-			ProcessBytes(readBuffer);
-		}
-
-		internal void ProcessBytes(byte[] readBuffer)
+		internal override void ProcessBytes(byte[] readBuffer)
 		{
 			foreach (var t in readBuffer)
 			{

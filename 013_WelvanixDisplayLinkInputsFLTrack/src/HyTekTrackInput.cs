@@ -1,80 +1,25 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO.Ports;
 using System.Text;
 
 namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 {
 	[Serializable]
-	class HTResultLine : INotifyPropertyChanged
+	class HTResultLine : NotifyingObject
 	{
 		private string _name;
 		private string _place;
 		private string _result;
 		private string _team;
 
-		public event PropertyChangedEventHandler PropertyChanged;
+		public string Place { get { return _place; } set { SetField(ref _place, value, "Place"); } }
 
-		public string Place
-		{
-			get { return _place; }
-			set
-			{
-				if (_place != value)
-				{
-					_place = value;
-					RaisePropertyChanged("Place");
-				}
-			}
-		}
+		public string Name { get { return _name; } set { SetField(ref _name, value, "Name"); } }
 
-		public string Name
-		{
-			get { return _name; }
-			set
-			{
-				if (_name != value)
-				{
-					_name = value;
-					RaisePropertyChanged("Name");
-				}
-			}
-		}
+		public string Team { get { return _team; } set { SetField(ref _team, value, "Team"); } }
 
-		public string Team
-		{
-			get { return _team; }
-			set
-			{
-				if (_team != value)
-				{
-					_team = value;
-					RaisePropertyChanged("Team");
-				}
-			}
-		}
-
-		public string Result
-		{
-			get { return _result; }
-			set
-			{
-				if (_result != value)
-				{
-					_result = value;
-					RaisePropertyChanged("Result");
-				}
-			}
-		}
-
-		private void RaisePropertyChanged(string name)
-		{
-			if (PropertyChanged != null)
-			{
-				PropertyChanged(this, new PropertyChangedEventArgs(name));
-			}
-		}
+		public string Result { get { return _result; } set { SetField(ref _result, value, "Result"); } }
 	}
 
 	/// <summary>
@@ -82,59 +27,23 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 	/// SOH (1) to EOT (4) and holds lines ended by CR LF: the event title, the results description,
 	/// then one fixed-width line per result: place (4), name (30), team (20), time or mark (rest).
 	/// </summary>
-	internal class HyTekTrackInput : TrackAndFieldInputBase
+	internal class HyTekTrackInput : TrackAndFieldInputBase<HTResultLine>
 	{
 		private readonly List<byte> _dataPacket = new List<byte>();
-		private string _eventTitle;
 		private bool _inPacket;
 		private string _resultDescription;
-		private BindingList<HTResultLine> _results = new BindingList<HTResultLine>();
-
-		internal override IBindingList Results
-		{
-			get { return _results; }
-			set { _results = (BindingList<HTResultLine>) value; }
-		}
 
 		public HyTekTrackInput(string portName) : base(portName)
 		{
-			EventTitle = string.Empty;
 			ResultDescription = string.Empty;
 			InitSettings();
 		}
 
-		public string EventTitle
-		{
-			get { return _eventTitle; }
-			set
-			{
-				if (_eventTitle != value)
-				{
-					_eventTitle = value;
-					RaisePropertyChanged("EventTitle");
-				}
-			}
-		}
-
-		public string ResultDescription
-		{
-			get { return _resultDescription; }
-			set
-			{
-				if (_resultDescription != value)
-				{
-					_resultDescription = value;
-					RaisePropertyChanged("ResultDescription");
-				}
-			}
-		}
+		public string ResultDescription { get { return _resultDescription; } set { SetField(ref _resultDescription, value, "ResultDescription"); } }
 
 		internal override void InitSettings()
 		{
-			DisplayTime = Dlc.Config.GetValue("FLTrackAndField", "DisplayTime_HT", 0.5d);
-			DisplayMode = Dlc.Config.GetValue("FLTrackAndField", "DisplayMode_HT", 0);
-			Cutoff = Dlc.Config.GetValue("FLTrackAndField", "CutOff_HT", 1);
-			ResultsPerFrame = Dlc.Config.GetValue("FLTrackAndField", "ItemCount_HT", 1);
+			InitSettings("HT");
 		}
 
 		public string GetDataItem(string code, int? source, int? index, string options)
@@ -163,29 +72,10 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 
 		internal override void SetupComPort(string portName)
 		{
-			IncPort = new SerialPort
-			{
-				BaudRate = 9600,
-				DataBits = 8,
-				Parity = Parity.None,
-				StopBits = StopBits.One
-			};
-			IncPort.DataReceived += DataRcvd;
-			if (!string.IsNullOrEmpty(portName) && portName.StartsWith("COM", StringComparison.Ordinal))
-			{
-				IncPort.PortName = portName;
-				OpenPort();
-			}
+			AttachPort(new SerialPort { BaudRate = 9600, DataBits = 8, Parity = Parity.None, StopBits = StopBits.One }, portName);
 		}
 
-		private void DataRcvd(object sender, SerialDataReceivedEventArgs e)
-		{
-			var readBuffer = new byte[((SerialPort) sender).BytesToRead];
-			((SerialPort) sender).Read(readBuffer, 0, readBuffer.Length);
-			ProcessBytes(readBuffer);
-		}
-
-		internal void ProcessBytes(byte[] readBuffer)
+		internal override void ProcessBytes(byte[] readBuffer)
 		{
 			foreach (var t in readBuffer)
 			{
@@ -211,23 +101,23 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 			var lines = Encoding.UTF8.GetString(_dataPacket.ToArray()).Split(new[] { "\r\n" }, StringSplitOptions.None);
 			EventTitle = lines[0].Trim();
 			ResultDescription = lines.Length > 1 ? lines[1].Trim() : string.Empty;
-			_results.RaiseListChangedEvents = false;
-			Results.Clear();
+			ReplaceResults(ReadLines(lines));
+		}
+
+		private static IEnumerable<HTResultLine> ReadLines(string[] lines)
+		{
 			for (var i = 2; i < lines.Length; i++)
 			{
 				if (lines[i].Trim().Length == 0)
 					continue;
-				Results.Add(new HTResultLine
+				yield return new HTResultLine
 				{
 					Place = lines[i].SafeSubString(0, 4).Trim(),
 					Name = lines[i].SafeSubString(4, 30).Trim(),
 					Team = lines[i].SafeSubString(34, 20).Trim(),
 					Result = lines[i].SafeSubString(54).Trim()
-				});
+				};
 			}
-			_results.RaiseListChangedEvents = true;
-			_results.ResetBindings();
-			FirstTimeDisplayed = true;
 		}
 	}
 }

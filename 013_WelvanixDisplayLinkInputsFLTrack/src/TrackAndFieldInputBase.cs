@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO.Ports;
 using Welvanix.DisplayLink.CentralCore;
@@ -6,16 +7,44 @@ using Welvanix.DisplayLink.CentralCore;
 namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 {
 	/// <summary>
+	/// Raises PropertyChanged for the inputs and their result lines.
+	/// </summary>
+	[Serializable]
+	internal abstract class NotifyingObject : INotifyPropertyChanged
+	{
+		public event PropertyChangedEventHandler PropertyChanged;
+
+		protected void RaisePropertyChanged(string name)
+		{
+			if (PropertyChanged != null)
+			{
+				PropertyChanged(this, new PropertyChangedEventArgs(name));
+			}
+		}
+
+		/// <summary>
+		/// Sets the field and raises PropertyChanged when the value differs.
+		/// </summary>
+		protected void SetField(ref string field, string value, string name)
+		{
+			if (field != value)
+			{
+				field = value;
+				RaisePropertyChanged(name);
+			}
+		}
+	}
+
+	/// <summary>
 	/// The part the track and field inputs share: the serial port, the results list and the paging
 	/// settings that decide which result a template's index shows.
 	/// </summary>
-	internal abstract class TrackAndFieldInputBase : INotifyPropertyChanged
+	internal abstract class TrackAndFieldInputBase : NotifyingObject
 	{
 		protected readonly DisplayLinkCore Dlc;
 		protected SerialPort IncPort;
 		private DateTime _pagingStart = DateTime.Now;
-
-		public event PropertyChangedEventHandler PropertyChanged;
+		private string _eventTitle = string.Empty;
 
 		protected TrackAndFieldInputBase(string portName)
 		{
@@ -24,6 +53,12 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 		}
 
 		internal abstract IBindingList Results { get; set; }
+
+		public string EventTitle
+		{
+			get { return _eventTitle; }
+			set { SetField(ref _eventTitle, value, "EventTitle"); }
+		}
 
 		/// <summary>
 		/// Minutes each page of results stays up when paging.
@@ -55,7 +90,44 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 
 		internal abstract void InitSettings();
 
+		/// <summary>
+		/// Reads the display time and paging settings saved for the source ("FL" or "HT").
+		/// </summary>
+		protected void InitSettings(string source)
+		{
+			DisplayTime = Dlc.Config.GetValue("FLTrackAndField", "DisplayTime_" + source, 0.5d);
+			DisplayMode = Dlc.Config.GetValue("FLTrackAndField", "DisplayMode_" + source, 0);
+			Cutoff = Dlc.Config.GetValue("FLTrackAndField", "CutOff_" + source, 1);
+			ResultsPerFrame = Dlc.Config.GetValue("FLTrackAndField", "ItemCount_" + source, 1);
+		}
+
 		internal abstract void SetupComPort(string portName);
+
+		/// <summary>
+		/// Takes the port set up for the console, reads what it receives and opens it when a COM port is named.
+		/// </summary>
+		protected void AttachPort(SerialPort port, string portName)
+		{
+			IncPort = port;
+			IncPort.DataReceived += DataRcvd;
+			if (!string.IsNullOrEmpty(portName) && portName.StartsWith("COM", StringComparison.Ordinal))
+			{
+				IncPort.PortName = portName;
+				OpenPort();
+			}
+		}
+
+		private void DataRcvd(object sender, SerialDataReceivedEventArgs e)
+		{
+			var readBuffer = new byte[((SerialPort) sender).BytesToRead];
+			((SerialPort) sender).Read(readBuffer, 0, readBuffer.Length);
+			ProcessBytes(readBuffer);
+		}
+
+		/// <summary>
+		/// The console's own byte handling.
+		/// </summary>
+		internal abstract void ProcessBytes(byte[] readBuffer);
 
 		public bool OpenPort()
 		{
@@ -115,13 +187,37 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 			var page = (Cutoff > 0 && step >= pages * Cutoff) ? 0 : step % pages;
 			return page * ResultsPerFrame + index - 1;
 		}
+	}
 
-		protected void RaisePropertyChanged(string name)
+	/// <summary>
+	/// The results list of an input whose result lines are TLine.
+	/// </summary>
+	internal abstract class TrackAndFieldInputBase<TLine> : TrackAndFieldInputBase
+	{
+		protected BindingList<TLine> _results = new BindingList<TLine>();
+
+		protected TrackAndFieldInputBase(string portName) : base(portName)
 		{
-			if (PropertyChanged != null)
-			{
-				PropertyChanged(this, new PropertyChangedEventArgs(name));
-			}
+		}
+
+		internal override IBindingList Results
+		{
+			get { return _results; }
+			set { _results = (BindingList<TLine>) value; }
+		}
+
+		/// <summary>
+		/// Puts the new lines in the results list in one change and starts paging again at the first page.
+		/// </summary>
+		protected void ReplaceResults(IEnumerable<TLine> lines)
+		{
+			_results.RaiseListChangedEvents = false;
+			_results.Clear();
+			foreach (var line in lines)
+				_results.Add(line);
+			_results.RaiseListChangedEvents = true;
+			_results.ResetBindings();
+			FirstTimeDisplayed = true;
 		}
 	}
 }
