@@ -38,17 +38,32 @@ namespace DisplayLink.Tests
                 var info = new ProcessStartInfo("mono", "\"" + new Uri(typeof(TemplateEditorApplication).Assembly.CodeBase).LocalPath + "\"") { UseShellExecute = false };
                 info.EnvironmentVariables["DISPLAY"] = display;
                 info.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(home, ".config");
+                // The editor's own configuration, from an earlier version's folder: the core seeds its shared file from it.
+                Directory.CreateDirectory(Path.Combine(DataFolder, "DisplayLink"));
+                File.WriteAllText(Path.Combine(DataFolder, "DisplayLink", "TemplateEditor.xml"), "<profile><section name=\"Editor\"><entry name=\"Seeded\">yes</entry></section></profile>");
                 Editor = Process.Start(info);
             }
 
             public string DataFolder => Path.Combine(home, ".config", "Welvanix");
 
-            public void Answer(string window, string key)
+            int Xdotool(string arguments)
             {
-                var info = new ProcessStartInfo("xdotool", $"search --sync --name \"^{window}$\" windowfocus --sync sleep 1 key {key}") { UseShellExecute = false };
+                var info = new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false, RedirectStandardOutput = true };
                 info.EnvironmentVariables["DISPLAY"] = display;
                 var xdotool = Process.Start(info);
-                Assert.True(xdotool.WaitForExit(30000), "no window " + window);
+                xdotool.StandardOutput.ReadToEnd();
+                Assert.True(xdotool.WaitForExit(30000), "xdotool " + arguments);
+                return xdotool.ExitCode;
+            }
+
+            /// <summary>Waits for the window, then presses the key on it until it is gone.</summary>
+            public void Answer(string window, string key)
+            {
+                string search = $"search --name \"^{window}$\"";
+                Assert.Equal(0, Xdotool("search --sync " + search.Substring(7)));
+                for (int i = 0; i < 10 && Xdotool(search) == 0; i++)
+                    Xdotool(search + $" windowfocus --sync sleep 0.5 key {key} sleep 1");
+                Assert.NotEqual(0, Xdotool(search));
             }
 
             public void Dispose()
@@ -62,7 +77,7 @@ namespace DisplayLink.Tests
         [Theory]
         [InlineData("n", null)]
         [InlineData("y", "License Activation")]
-        public void UnlicensedEditorAsksToActivateAndExitsWhenStillUnlicensed(string answer, string activationWindow)
+        public void EditorStartsTheCoreWithItsConfigurationThenAsksToActivateAndExitsWhenStillUnlicensed(string answer, string activationWindow)
         {
             using (var run = new EditorRun())
             {
@@ -71,6 +86,7 @@ namespace DisplayLink.Tests
                 Assert.True(run.Editor.WaitForExit(30000));
                 Assert.Equal(0, run.Editor.ExitCode);
                 Assert.True(Directory.Exists(Path.Combine(run.DataFolder, "Shared", "TemplateEditor")));
+                Assert.Contains("Seeded", File.ReadAllText(Path.Combine(run.DataFolder, "Shared", "TemplateEditor.xml")));
             }
         }
     }
