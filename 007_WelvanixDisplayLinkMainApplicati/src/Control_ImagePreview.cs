@@ -88,6 +88,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
             {
                 fillColor = value;
                 buttonFill.BackColor = value.IsEmpty ? SystemColors.Control : value;
+                buttonFill.ForeColor = value.IsEmpty || value.GetBrightness() >= 0.5f ? SystemColors.ControlText : Color.White;
                 panelPreview.Invalidate();
             }
         }

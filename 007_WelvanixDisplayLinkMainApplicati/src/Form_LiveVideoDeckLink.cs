@@ -106,16 +106,16 @@ namespace Welvanix.DisplayLink.MainApplicationBase
 			UserHue = (float)_core.Config.GetValue("DeckLink", "Hue0", (double)float.MinValue);
 			UserSaturation = (float)_core.Config.GetValue("DeckLink", "Saturation0", (double)float.MinValue);
 
-			// Assigning SelectedIndex raises SelectedIndexChanged, which sends the input to the
-			// first output and writes Input0 back to config.
-			ComboBoxInput.SelectedIndex = input;
-
 			if (_core.ActiveGraphicsOutputs.Count > 0 && _core.ActiveGraphicsOutputs[0].GetDecklinkSupportsSdi())
 			{
 				// SDI is appended last, as index 3, and only when the first output reports SDI
 				// support.
 				ComboBoxInput.Items.Add("SDI");
 			}
+
+			// Assigning SelectedIndex raises SelectedIndexChanged, which sends the input to the
+			// first output and writes Input0 back to config.
+			ComboBoxInput.SelectedIndex = input;
 		}
 
 		/// <summary>

@@ -27,7 +27,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
             DockAreas = DockAreas.Document | DockAreas.Float;
             HideOnClose = true;
             ClientSize = new Size(600, 330);
-            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 4, RowCount = 11, Padding = new Padding(6) };
+            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 4, RowCount = 12, Padding = new Padding(6) };
             table.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 30));
             table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             table.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 60));

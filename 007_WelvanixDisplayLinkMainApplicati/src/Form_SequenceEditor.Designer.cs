@@ -40,6 +40,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
             this.RadioLoopIterations = new System.Windows.Forms.RadioButton();
             this.ButtonSend = new System.Windows.Forms.Button();
             this.button3 = new System.Windows.Forms.Button();
+            this.button1 = new System.Windows.Forms.Button();
             ((System.ComponentModel.ISupportInitialize)(this.objectListView1)).BeginInit();
             this.contextMenuStrip1.SuspendLayout();
             this.groupBox1.SuspendLayout();
@@ -277,6 +278,13 @@ namespace Welvanix.DisplayLink.MainApplicationBase
             this.button3.Text = "Add Item";
             this.button3.UseVisualStyleBackColor = true;
             this.button3.Click += new System.EventHandler(this.button3_Click);
+            this.button1.Location = new System.Drawing.Point(93, 429);
+            this.button1.Name = "button1";
+            this.button1.Size = new System.Drawing.Size(75, 23);
+            this.button1.TabIndex = 12;
+            this.button1.Text = "Open";
+            this.button1.UseVisualStyleBackColor = true;
+            this.button1.Click += new System.EventHandler(this.button1_Click);
             // 
             // Form_SequenceEditor
             // 
@@ -284,6 +292,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(739, 616);
             this.Controls.Add(this.button3);
+            this.Controls.Add(this.button1);
             this.Controls.Add(this.ButtonSend);
             this.Controls.Add(this.groupBox1);
             this.Controls.Add(this.objectListView1);
@@ -332,5 +341,6 @@ namespace Welvanix.DisplayLink.MainApplicationBase
         private System.Windows.Forms.ToolStripMenuItem sendItemToDisplayToolStripMenuItem;
         private System.Windows.Forms.Button ButtonSend;
         private System.Windows.Forms.Button button3;
+        private System.Windows.Forms.Button button1;
     }
 }

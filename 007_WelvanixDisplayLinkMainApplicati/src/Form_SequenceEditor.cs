@@ -151,7 +151,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                 saveFileDialog.Title = "Save Sequence";
 
                 saveFileDialog.Filter = "*.seq (Sequence Files) | *.seq";
-                saveFileDialog.DefaultExt = ".tpl";
+                saveFileDialog.DefaultExt = ".seq";
 
                 saveFileDialog.InitialDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "DisplayLink Library");
 
@@ -209,7 +209,6 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                     return "[NOT FOUND] " + Path.GetFileName(x as string);
                 return Path.GetFileName(x as string);
             };
-            objectListView1.GetColumn(1).IsEditable = false;
             objectListView1.GetColumn(2).AspectGetter = delegate(object x)
                 {
                     // TimeSpan.MaxValue marks an infinite duration; the converter below shows it
@@ -631,7 +630,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
 
             saveFileDialog.Title = "Save Sequence";
             saveFileDialog.Filter = "*.seq (Sequence Files) | *.seq";
-            saveFileDialog.DefaultExt = ".tpl";
+            saveFileDialog.DefaultExt = ".seq";
 
             saveFileDialog.InitialDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "DisplayLink Library");
 

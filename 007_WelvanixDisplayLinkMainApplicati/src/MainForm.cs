@@ -676,42 +676,44 @@ namespace Welvanix.DisplayLink.MainApplicationBase
         {
             // The help topic follows the active pane. Sport panels are matched by their window
             // caption, so changing a caption changes which topic opens. Anything unmatched opens
-            // the table of contents.
-            if (dockPanel1.ActiveContent == libraryForm)
+            // the table of contents. Mono gives DockPanelSuite no focus hooks, so its ActiveContent
+            // stays empty there: the window holding the focus is the active one then.
+            IDockContent activeContent = dockPanel1.ActiveContent ?? dockPanel1.Contents.FirstOrDefault(c => c.DockHandler.Form.ContainsFocus);
+            if (activeContent == libraryForm)
             {
                 Help.ShowHelp(this, "DisplayLink.chm", HelpNavigator.Topic, @"html\hs200.htm");
             }
-            else if (dockPanel1.ActiveContent == allActiveDisplays)
+            else if (activeContent == allActiveDisplays)
             {
                 Help.ShowHelp(this, "DisplayLink.chm", HelpNavigator.Topic, @"html\hs210.htm");
             }
-            else if (dockPanel1.ActiveContent == buttonBarForm)
+            else if (activeContent == buttonBarForm)
             {
                 Help.ShowHelp(this, "DisplayLink.chm", HelpNavigator.Topic, @"html\hs180.htm");
             }
-            else if (dockPanel1.ActiveContent == sequenceEditorForm)
+            else if (activeContent == sequenceEditorForm)
             {
                 Help.ShowHelp(this, "DisplayLink.chm", HelpNavigator.Topic, @"html\hs160.htm");
             }
-            else if (dockPanel1.ActiveContent == settingsForm)
+            else if (activeContent == settingsForm)
             {
                 Help.ShowHelp(this, "DisplayLink.chm", HelpNavigator.Topic, @"html\hs170.htm");
             }
-            else if (dockPanel1.ActiveContent == quickMessageForm)
+            else if (activeContent == quickMessageForm)
             {
                 Help.ShowHelp(this, "DisplayLink.chm", HelpNavigator.Topic, @"html\hs190.htm");
             }
-            else if (dockPanel1.ActiveContent == liveVideoForm)
+            else if (activeContent == liveVideoForm)
             {
                 Help.ShowHelp(this, "DisplayLink.chm", HelpNavigator.Topic, @"html\hs220.htm");
             }
-            else if (dockPanel1.ActiveContent == schedulerForm)
+            else if (activeContent == schedulerForm)
             {
                 Help.ShowHelp(this, "DisplayLink.chm", HelpNavigator.Topic, @"html\hs230.htm");
             }
-            else if (dockPanel1.ActiveContent is Form)
+            else if (activeContent is Form)
             {
-                switch ((dockPanel1.ActiveContent as Form).Text)
+                switch ((activeContent as Form).Text)
                 {
                     case "Swimming":
                         Help.ShowHelp(this, "DisplayLink.chm", HelpNavigator.Topic, @"html\hs60.htm");

@@ -381,7 +381,7 @@ namespace BrightIdeasSoftware
             Controls.Add(args.Control);
             args.Control.PreviewKeyDown += Editor_PreviewKeyDown;
             args.Control.KeyDown += Editor_KeyDown;
-            args.Control.LostFocus += Editor_LostFocus;
+            args.Control.Leave += Editor_Leave;
             args.Control.Select();
         }
 
@@ -402,7 +402,19 @@ namespace BrightIdeasSoftware
             e.Handled = e.SuppressKeyPress = true;
         }
 
-        private void Editor_LostFocus(object sender, EventArgs e) => PossibleFinishCellEditing();
+        private void Editor_Leave(object sender, EventArgs e) => PossibleFinishCellEditing();
+
+        // Enter and Escape pressed in an editor made of several controls come up to the list.
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            if (!IsCellEditing || (keyData != Keys.Enter && keyData != Keys.Escape))
+                return base.ProcessDialogKey(keyData);
+            if (keyData == Keys.Enter)
+                PossibleFinishCellEditing();
+            else
+                CancelCellEdit();
+            return true;
+        }
 
         private static object GetControlValue(Control control)
         {
@@ -457,7 +469,7 @@ namespace BrightIdeasSoftware
         private void EndCellEdit(CellEditEventArgs args)
         {
             _edit = null;
-            args.Control.LostFocus -= Editor_LostFocus;
+            args.Control.Leave -= Editor_Leave;
             CellEditFinishing?.Invoke(this, args);
             if (!args.Cancel)
             {

@@ -1,11 +1,13 @@
 // Replacement for the ObjectListView library (BrightIdeasSoftware), which is not served: a list that
 // shows a tree of model objects. Each model can be expanded to show the children its ChildrenGetter
-// gives, indented under it; the children are fetched once, until the model is refreshed.
+// gives, indented under it; the children are fetched once, until the model is refreshed. A click on a
+// row's expand glyph, or Right and Left on the selected row, open and close it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Windows.Forms;
 
 namespace BrightIdeasSoftware
 {
@@ -118,6 +120,31 @@ namespace BrightIdeasSoftware
                 Collapse(model);
             else
                 Expand(model);
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            OLVListItem item = e.Button == MouseButtons.Left ? RowAt(e.Location) : null;
+            if (item == null || !CanExpand(item.RowObject))
+                return;
+            _depth.TryGetValue(item.RowObject, out int depth);
+            int glyphEnd = item.GetBounds(ItemBoundsPortion.Label).Left + TextRenderer.MeasureText(new string(' ', 4 * depth) + "\u25B8 ", Font).Width;
+            if (e.X < glyphEnd)
+                BeginInvoke((Action)(() => ToggleExpansion(item.RowObject)));
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            object model = SelectedObject;
+            if (model == null || (e.KeyCode != Keys.Right && e.KeyCode != Keys.Left))
+                return;
+            if (e.KeyCode == Keys.Right)
+                Expand(model);
+            else
+                Collapse(model);
+            e.Handled = true;
         }
 
         private List<object> Children(object model)

@@ -37,7 +37,7 @@ namespace DisplayLink.Tests
             return folder;
         }
 
-        static string[] Run(string dataFolder, string args, params string[] steps)
+        internal static string[] Run(string dataFolder, string args, params string[] steps)
         {
             string old = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dataFolder);
@@ -172,7 +172,7 @@ namespace DisplayLink.Tests
     /// Runs the program in its own domain and works its windows from a second thread, step by step:
     /// each step waits for its window, then acts on the window's thread; what it sees is returned.
     /// </summary>
-    public class Driver : MarshalByRefObject
+    public partial class Driver : MarshalByRefObject
     {
         readonly List<string> seen = new List<string>();
         Thread uiThread;
@@ -294,6 +294,9 @@ namespace DisplayLink.Tests
                             break;
                         case "end":
                             return;
+                        default:
+                            LibraryStep(parts[0], arg);
+                            break;
                     }
                 }
             }
