@@ -1,6 +1,4 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -11,6 +9,7 @@ using BrightIdeasSoftware;
 using Welvanix.DisplayLink.CentralCore;
 using Welvanix.DisplayLink.MainApplicationBase;
 using Xunit;
+using static DisplayLink.Tests.Driver;
 
 namespace DisplayLink.Tests
 {
@@ -18,7 +17,7 @@ namespace DisplayLink.Tests
     /// The sequence editor, scheduler, quick messages and live video windows of the main application,
     /// each run a start of the real program from its own folder (no test plug-ins or video devices
     /// beside it) in an application domain of its own, with its data in a fresh folder and one
-    /// Generic Output configured; a script works the windows from a second thread as a user would.
+    /// Generic Output configured; a script here works the windows as a step of MainApplicationTests' driver.
     /// </summary>
     public class MainAppSequenceTests
     {
@@ -28,14 +27,8 @@ namespace DisplayLink.Tests
 
         static string NewDataFolder()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "MainAppSequenceTests", Guid.NewGuid().ToString("N"));
-            string shared = Path.Combine(folder, "Welvanix", "Shared");
-            Directory.CreateDirectory(shared);
-            File.WriteAllText(Path.Combine(shared, "DisplayLink.xml"),
-                "<?xml version=\"1.0\" encoding=\"utf-8\"?><profile><section name=\"GraphicalOutputs\">" +
-                "<entry name=\"GraphicalOutputCount\">1</entry><entry name=\"Output_0.Module\">Generic Output</entry>" +
-                "<entry name=\"Output_0.Nickname\">Board</entry><entry name=\"Output_0.Width\">64</entry>" +
-                "<entry name=\"Output_0.Height\">32</entry><entry name=\"Output_0.Color\">Full Color</entry></section></profile>");
+            string folder = MainApplicationTests.NewDataFolder();
+            MainApplicationTests.WriteOutputConfig(folder);
             foreach (var image in new[] { ("red.png", Color.Red), ("blue.png", Color.Blue) })
                 using (var bitmap = new Bitmap(64, 32))
                 {
@@ -48,24 +41,9 @@ namespace DisplayLink.Tests
 
         static string[] Run(string dataFolder, string script)
         {
-            string old = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dataFolder);
-            try
-            {
-                AppDomain domain = AppDomain.CreateDomain("MainApplication", null, new AppDomainSetup { ApplicationBase = AppFolder });
-                var driver = (ScriptDriver)domain.CreateInstanceFromAndUnwrap(Path.Combine(BinFolder, "DisplayLink.Tests.dll"), typeof(ScriptDriver).FullName);
-                string[] seen = null;
-                var thread = new Thread(() => seen = driver.Run(Path.Combine(AppFolder, "Welvanix.DisplayLink.MainApplication.exe"), script, dataFolder));
-                thread.SetApartmentState(ApartmentState.STA);
-                thread.Start();
-                Assert.True(thread.Join(TimeSpan.FromMinutes(2)), "the program did not end");
-                Assert.DoesNotContain(seen, s => s.StartsWith("error:"));
-                return seen;
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", old);
-            }
+            string[] seen = MainApplicationTests.RunFrom(AppFolder, dataFolder, "", "terms:accept", "script:" + script, "close");
+            Assert.DoesNotContain(seen, s => s.StartsWith("error:"));
+            return seen.Skip(1).ToArray();
         }
 
         [Fact]
@@ -86,18 +64,18 @@ namespace DisplayLink.Tests
             }, seen);
         }
 
-        static void Sequence(ScriptDriver d)
+        static void Sequence(Driver d)
         {
             string red = Path.Combine(d.Data, "red.png"), blue = Path.Combine(d.Data, "blue.png");
-            Form main = d.Main();
-            d.Do(() => d.ClickButton(d.Field(main, "buttonBarForm"), "Sequence Editor"));
-            var editor = (Form_SequenceEditor)d.Ui(() => d.Field(main, "sequenceEditorForm"));
-            var list = (ObjectListView)d.Field(editor, "objectListView1");
+            Form main = Main();
+            d.Do(() => Click(Field(main, "buttonBarForm"), "Sequence Editor"));
+            var editor = (Form_SequenceEditor)d.Ui(() => Field(main, "sequenceEditorForm"));
+            var list = (ObjectListView)Field(editor, "objectListView1");
             Action rows = () => d.See("rows:" + d.Ui(() => string.Join(";", list.Items.Cast<ListViewItem>().Select(i =>
                 string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Select(s => s.Text))))));
 
             // Add Item appends the chosen file, with its image and item options.
-            d.Do(() => d.ClickButton(editor, "Add Item"));
+            d.Do(() => Click(editor, "Add Item"));
             d.FileDialog(red, "Open");
             d.Answer("Form_ImageOptionsDialog", "OK");
             d.Answer("Form_SeqItemOptions", "OK", f => ((Form_SeqItemOptions)f).Duration = TimeSpan.FromSeconds(2));
@@ -131,27 +109,27 @@ namespace DisplayLink.Tests
             rows();
 
             // Three times round, saved as a .seq file, sent; then one item sent.
-            d.Ui(() => ((NumericUpDown)d.Field(editor, "NumericIterations")).Value = 3);
-            d.Do(() => d.ClickButton(editor, "Save As"));
+            d.Ui(() => ((NumericUpDown)Field(editor, "NumericIterations")).Value = 3);
+            d.Do(() => Click(editor, "Save As"));
             d.FileDialog(Path.Combine(d.Data, "show"), "Save");
             d.See("saved:" + d.Ui(() => Path.GetFileName(editor.SequenceFileName)) + "|" + File.Exists(Path.Combine(d.Data, "show.seq")));
-            d.Ui(() => d.ClickButton(editor, "Send"));
+            d.Ui(() => Click(editor, "Send"));
             d.See("display:" + d.DisplayText());
             d.Ui(() =>
             {
                 list.SelectedObject = list.GetModelObject(1);
-                ((ToolStripMenuItem)d.Field(editor, "sendItemToDisplayToolStripMenuItem")).PerformClick();
+                ((ToolStripMenuItem)Field(editor, "sendItemToDisplayToolStripMenuItem")).PerformClick();
             });
             Thread.Sleep(500);
             d.See("display:" + d.DisplayText());
 
             // Opened again from a new sequence.
             d.Ui(() => editor.SequenceFileName = null);
-            d.Do(() => d.ClickButton(editor, "Open"));
+            d.Do(() => Click(editor, "Open"));
             d.FileDialog(Path.Combine(d.Data, "show.seq"), "Open");
             rows();
-            d.See("loop:" + d.Ui(() => ((RadioButton)d.Field(editor, "RadioLoopForever")).Checked + "|" +
-                ((NumericUpDown)d.Field(editor, "NumericIterations")).Value + "|" + ((TextBox)d.Field(editor, "TextBoxRunTime")).Text));
+            d.See("loop:" + d.Ui(() => ((RadioButton)Field(editor, "RadioLoopForever")).Checked + "|" +
+                ((NumericUpDown)Field(editor, "NumericIterations")).Value + "|" + ((TextBox)Field(editor, "TextBoxRunTime")).Text));
         }
 
         [Fact]
@@ -168,25 +146,25 @@ namespace DisplayLink.Tests
             Assert.Equal("events:LIVE VIDEO (2)=*VIDEO(2)", seen[0]);
         }
 
-        static void SeeEvents(ScriptDriver d) =>
+        static void SeeEvents(Driver d) =>
             d.See("events:" + d.Ui(() => string.Join(";", DisplayLinkCore.GetDisplayLinkCore().ScheduledEvents.Cast<PrivoTra.Calendars.Appointment>().Select(a => a.Text + "=" + a.Tag))));
 
-        static void Schedule(ScriptDriver d)
+        static void Schedule(Driver d)
         {
-            Form main = d.Main();
-            d.Do(() => d.ClickButton(d.Field(main, "buttonBarForm"), "Scheduler"));
-            var scheduler = (Form)d.Ui(() => d.Field(main, "schedulerForm"));
-            d.Do(() => ((ToolStripButton)d.Field(scheduler, "ToolStripButtonNew")).PerformClick());
+            Form main = Main();
+            d.Do(() => Click(Field(main, "buttonBarForm"), "Scheduler"));
+            var scheduler = (Form)d.Ui(() => Field(main, "schedulerForm"));
+            d.Do(() => ((ToolStripButton)Field(scheduler, "ToolStripButtonNew")).PerformClick());
             d.Answer("Form_AddEditScheduledEvent", "OK", f => ((Form_AddEditScheduledEvent)f).DisplayItem = Path.Combine(d.Data, "red.png"));
             SeeEvents(d);
         }
 
         /// <summary>After a restart: the event is there; opened (as a double-click does) it becomes live input 2.</summary>
-        static void Reschedule(ScriptDriver d)
+        static void Reschedule(Driver d)
         {
-            Form main = d.Main();
+            Form main = Main();
             SeeEvents(d);
-            var calendar = (PrivoTra.Calendars.ComboCalendar)d.Ui(() => d.Field(d.Field(main, "schedulerForm"), "comboCalendar1"));
+            var calendar = (PrivoTra.Calendars.ComboCalendar)d.Ui(() => Field(Field(main, "schedulerForm"), "comboCalendar1"));
             d.Do(() =>
             {
                 DisplayLinkCore.GetDisplayLinkCore().ScheduledEvents[0].Selected = true;
@@ -200,8 +178,6 @@ namespace DisplayLink.Tests
             SeeEvents(d);
         }
 
-        static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
-
         [Fact]
         public void QuickMessagesAreEditedSentAndKeptForTheNextStart()
         {
@@ -210,26 +186,26 @@ namespace DisplayLink.Tests
             Assert.Equal(new[] { "messages:Welcome|True|Gate 4|False" }, Run(data, nameof(QuickMessageScriptAgain)));
         }
 
-        static void QuickMessageScript(ScriptDriver d)
+        static void QuickMessageScript(Driver d)
         {
-            Form main = d.Main();
-            d.Do(() => d.ClickButton(d.Field(main, "buttonBarForm"), "Quick Messages"));
-            var form = (Form)d.Ui(() => d.Field(main, "quickMessageForm"));
+            Form main = Main();
+            d.Do(() => Click(Field(main, "buttonBarForm"), "Quick Messages"));
+            var form = (Form)d.Ui(() => Field(main, "quickMessageForm"));
             d.Ui(() =>
             {
                 All(form).OfType<TextBox>().ElementAt(0).Text = "Welcome";
                 All(form).OfType<CheckBox>().ElementAt(0).Checked = true;
                 All(form).OfType<TextBox>().ElementAt(1).Text = "Gate 4";
-                d.ClickButton(form, "Send");
+                Click(form, "Send");
             });
         }
 
-        static void QuickMessageScriptAgain(ScriptDriver d)
+        static void QuickMessageScriptAgain(Driver d)
         {
-            Form main = d.Main();
+            Form main = Main();
             var messages = DisplayLinkCore.GetDisplayLinkCore().ActiveQuickMessages;
-            d.Do(() => d.ClickButton(d.Field(main, "buttonBarForm"), "Quick Messages"));
-            var form = (Form)d.Ui(() => d.Field(main, "quickMessageForm"));
+            d.Do(() => Click(Field(main, "buttonBarForm"), "Quick Messages"));
+            var form = (Form)d.Ui(() => Field(main, "quickMessageForm"));
             d.See("messages:" + d.Ui(() => messages[0].MessageText + "|" + messages[0].Scroll + "|" + All(form).OfType<TextBox>().ElementAt(1).Text + "|" + All(form).OfType<CheckBox>().ElementAt(2).Checked));
         }
 
@@ -249,21 +225,21 @@ namespace DisplayLink.Tests
             }, seen);
         }
 
-        static void LiveVideo(ScriptDriver d)
+        static void LiveVideo(Driver d)
         {
-            Form main = d.Main();
+            Form main = Main();
             DisplayLinkCore core = DisplayLinkCore.GetDisplayLinkCore();
             d.See("installed:" + core.MatroxInstalled + "|" + core.DeckLinkInstalled + "|" + core.NdiVideoInstalled);
-            d.Do(() => d.ClickButton(d.Field(main, "buttonBarForm"), "Live Video"));
-            d.Ui(() => d.ClickButton(d.Field(main, "liveVideoForm"), "Start Live Video"));
+            d.Do(() => Click(Field(main, "buttonBarForm"), "Live Video"));
+            d.Ui(() => Click(Field(main, "liveVideoForm"), "Start Live Video"));
             d.See("display:" + d.DisplayText());
 
-            d.Do(() => d.ClickButton(d.Field(main, "buttonBarForm"), "Live Video DeckLink"));
-            var deckLink = (Form)d.Ui(() => d.Field(main, "liveVideoDeckLinkForm"));
-            d.See("inputs:" + d.Ui(() => string.Join("|", ((ComboBox)d.Field(deckLink, "ComboBoxInput")).Items.Cast<string>())));
-            d.Ui(() => d.ClickButton(deckLink, "Start Video"));
-            d.See("display:" + d.DisplayText() + "|" + d.Ui(() => ((Button)d.Field(deckLink, "ButtonSaveToFile")).Enabled));
-            d.Ui(() => d.ClickButton(deckLink, "Stop Video"));
+            d.Do(() => Click(Field(main, "buttonBarForm"), "Live Video DeckLink"));
+            var deckLink = (Form)d.Ui(() => Field(main, "liveVideoDeckLinkForm"));
+            d.See("inputs:" + d.Ui(() => string.Join("|", ((ComboBox)Field(deckLink, "ComboBoxInput")).Items.Cast<string>())));
+            d.Ui(() => Click(deckLink, "Start Video"));
+            d.See("display:" + d.DisplayText() + "|" + d.Ui(() => ((Button)Field(deckLink, "ButtonSaveToFile")).Enabled));
+            d.Ui(() => Click(deckLink, "Stop Video"));
 
             // With an SDI card, last set to SDI, the window opens on SDI; the ProcAmp comes on once the
             // video runs and its settings go to an XML file and come back.
@@ -272,24 +248,24 @@ namespace DisplayLink.Tests
             deckLink = d.Ui(() =>
             {
                 var form = new Form_LiveVideoDeckLink();
-                form.Show((WeifenLuo.WinFormsUI.Docking.DockPanel)d.Field(main, "dockPanel1"), WeifenLuo.WinFormsUI.Docking.DockState.Document);
+                form.Show((WeifenLuo.WinFormsUI.Docking.DockPanel)Field(main, "dockPanel1"), WeifenLuo.WinFormsUI.Docking.DockState.Document);
                 return form;
             });
-            d.See("input:" + d.Ui(() => ((ComboBox)d.Field(deckLink, "ComboBoxInput")).SelectedItem));
-            var brightness = (TrackBar)d.Field(deckLink, "TrackBarBrightness");
+            d.See("input:" + d.Ui(() => ((ComboBox)Field(deckLink, "ComboBoxInput")).SelectedItem));
+            var brightness = (TrackBar)Field(deckLink, "TrackBarBrightness");
             string file = Path.Combine(d.Data, "ProcAmp.xml");
             d.Ui(() =>
             {
-                d.ClickButton(deckLink, "Start Video");
+                Click(deckLink, "Start Video");
                 brightness.Value = 1500;
             });
-            d.Do(() => d.ClickButton(deckLink, "Save To File"));
+            d.Do(() => Click(deckLink, "Save To File"));
             d.FileDialog(file, "Save");
             d.See("saved:" + System.Xml.Linq.XDocument.Load(file).Root.Element("Brightness").Value);
             d.Ui(() => brightness.Value = 500);
-            d.Do(() => d.ClickButton(deckLink, "Load From File"));
+            d.Do(() => Click(deckLink, "Load From File"));
             d.FileDialog(file, "Open");
-            d.See("loaded:" + d.Ui(() => ((Label)d.Field(deckLink, "LabelBrightnessValue")).Text + "|" + core.Config.GetValue("DeckLink", "Brightness0", 0d)));
+            d.See("loaded:" + d.Ui(() => ((Label)Field(deckLink, "LabelBrightnessValue")).Text + "|" + core.Config.GetValue("DeckLink", "Brightness0", 0d)));
         }
     }
 
@@ -320,79 +296,19 @@ namespace DisplayLink.Tests
         public void StopVideo() { }
     }
 
-    /// <summary>
-    /// Runs the program in its own domain and a script of MainAppSequenceTests beside it, on a second
-    /// thread that acts on the windows through their own thread; what the script sees is returned.
-    /// </summary>
-    public class ScriptDriver : MarshalByRefObject
+    /// <summary>The driver's step "script:Name": runs MainAppSequenceTests.Name on the driver's thread, with the helpers below.</summary>
+    public partial class Driver
     {
-        readonly List<string> seen = new List<string>();
-        Thread uiThread;
-        public string Data;
-
-        public string[] Run(string exe, string script, string data)
-        {
-            Data = data;
-            uiThread = Thread.CurrentThread;
-            Application.ThreadExit += (sender, e) => uiThread.Abort();
-            new Thread(() =>
-            {
-                try
-                {
-                    Form terms = Wait(f => f.GetType().Name == "Form_LicenseAgreement");
-                    terms.Invoke(new Action(() => All(terms).OfType<CheckBox>().First().Checked = true));
-                    terms.BeginInvoke(new Action(() => ClickButton(terms, "Accept")));
-                    typeof(MainAppSequenceTests).GetMethod(script, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { this });
-                    Form main = Main();
-                    main.BeginInvoke(new Action(main.Close));
-                }
-                catch (Exception ex)
-                {
-                    See("error:" + (ex is TargetInvocationException ? ex.InnerException : ex));
-                    uiThread.Abort();
-                }
-            }) { IsBackground = true }.Start();
-            try
-            {
-                AppDomain.CurrentDomain.ExecuteAssembly(exe);
-            }
-            catch (ThreadAbortException)
-            {
-                Thread.ResetAbort();
-            }
-            lock (seen)
-                return seen.ToArray();
-        }
-
-        public void See(string s)
-        {
-            lock (seen)
-                seen.Add(s);
-        }
-
-        static List<Form> Forms() => new ArrayList(Application.OpenForms).Cast<Form>().Where(f => !f.IsDisposed && f.Visible).ToList();
-
-        public static Form Wait(Func<Form, bool> match)
-        {
-            for (int i = 0; i < 300; i++)
-            {
-                Form form = Forms().FirstOrDefault(match);
-                if (form != null)
-                    return form;
-                Thread.Sleep(100);
-            }
-            throw new TimeoutException();
-        }
-
         Form main;
 
-        public Form Main() => main = Wait(f => f.GetType().Name == "MainForm" && (bool)Field(f, "formLoaded") && !Forms().Any(d => d.Modal));
+        /// <summary>The data folder the program was started with.</summary>
+        public string Data => Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
 
-        public object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-
-        static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
-
-        public void ClickButton(object form, string text) => All((Control)form).OfType<Button>().First(b => b.Text.Replace("&", "") == text && b.Visible).PerformClick();
+        void Script(string name)
+        {
+            main = Main();
+            typeof(MainAppSequenceTests).GetMethod(name, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { this });
+        }
 
         /// <summary>Runs on the window thread and waits for the answer.</summary>
         public T Ui<T>(Func<T> f) => (T)main.Invoke(f);
@@ -413,7 +329,7 @@ namespace DisplayLink.Tests
             Thread.Sleep(200);
             if (fill != null)
                 form.Invoke(new Action(() => fill(form)));
-            form.Invoke(new Action(() => ClickButton(form, button)));
+            form.Invoke(new Action(() => Click(form, button)));
             Thread.Sleep(300);
         }
 
@@ -423,7 +339,7 @@ namespace DisplayLink.Tests
             Form form = Wait(f => All(f).OfType<Button>().Any(b => b.Text == button) && All(f).OfType<ComboBox>().Any(c => c.DropDownStyle == ComboBoxStyle.DropDown));
             Thread.Sleep(200);
             form.Invoke(new Action(() => All(form).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path));
-            form.Invoke(new Action(() => ClickButton(form, button)));
+            form.Invoke(new Action(() => Click(form, button)));
             Thread.Sleep(300);
         }
 

@@ -30,18 +30,21 @@ namespace DisplayLink.Tests
     {
         static readonly string BinFolder = Path.GetDirectoryName(new Uri(typeof(MainApplicationTests).Assembly.CodeBase).LocalPath);
 
-        static string NewDataFolder()
+        internal static string NewDataFolder()
         {
             string folder = Path.Combine(Path.GetTempPath(), "MainApplicationTests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             return folder;
         }
 
-        internal static string[] Run(string dataFolder, string args, params string[] steps)
+        internal static string[] Run(string dataFolder, string args, params string[] steps) => RunFrom(BinFolder, dataFolder, args, steps);
+
+        /// <summary>Starts the program that lies in the folder (the test folder, or its own without the test plug-ins).</summary>
+        internal static string[] RunFrom(string appFolder, string dataFolder, string args, params string[] steps)
         {
             string old = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dataFolder);
-            AppDomain domain = AppDomain.CreateDomain("MainApplication", null, new AppDomainSetup { ApplicationBase = BinFolder });
+            AppDomain domain = AppDomain.CreateDomain("MainApplication", null, new AppDomainSetup { ApplicationBase = appFolder });
             try
             {
                 var driver = (Driver)domain.CreateInstanceFromAndUnwrap(Path.Combine(BinFolder, "DisplayLink.Tests.dll"), typeof(Driver).FullName);
@@ -50,7 +53,7 @@ namespace DisplayLink.Tests
                 {
                     try
                     {
-                        seen = driver.Run(Path.Combine(BinFolder, "Welvanix.DisplayLink.MainApplication.exe"), args, steps);
+                        seen = driver.Run(Path.Combine(appFolder, "Welvanix.DisplayLink.MainApplication.exe"), args, steps);
                     }
                     catch (Exception ex)
                     {
@@ -74,7 +77,7 @@ namespace DisplayLink.Tests
             return File.ReadAllText(Path.Combine(dataFolder, "Welvanix", "Shared", "DisplayLink.xml"));
         }
 
-        static void WriteOutputConfig(string dataFolder, string file = "DisplayLink.xml")
+        internal static void WriteOutputConfig(string dataFolder, string file = "DisplayLink.xml")
         {
             string shared = Path.Combine(dataFolder, "Welvanix", "Shared");
             Directory.CreateDirectory(shared);
@@ -195,7 +198,7 @@ namespace DisplayLink.Tests
                 return seen.ToArray();
         }
 
-        void See(string s)
+        internal void See(string s)
         {
             lock (seen)
                 seen.Add(s);
@@ -215,13 +218,13 @@ namespace DisplayLink.Tests
             throw new TimeoutException();
         }
 
-        static Form Main() => Wait(f => f.GetType().Name == "MainForm" && (bool)Field(f, "formLoaded") && !Forms().Any(d => d.Modal));
+        internal static Form Main() => Wait(f => f.GetType().Name == "MainForm" && (bool)Field(f, "formLoaded") && !Forms().Any(d => d.Modal));
 
-        static object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+        internal static object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 
-        static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+        internal static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
 
-        static void Click(Form form, string text) => All(form).OfType<Button>().First(b => b.Text == text && b.Visible).PerformClick();
+        internal static void Click(object form, string text) => All((Control)form).OfType<Button>().First(b => b.Text.Replace("&", "") == text && b.Visible).PerformClick();
 
         void Work(string[] steps)
         {
@@ -291,6 +294,9 @@ namespace DisplayLink.Tests
                         case "close":
                             form = Main();
                             form.BeginInvoke(new Action(() => form.Close()));
+                            break;
+                        case "script":
+                            Script(arg);
                             break;
                         case "end":
                             return;
