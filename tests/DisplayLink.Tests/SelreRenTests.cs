@@ -27,19 +27,14 @@ namespace DisplayLink.Tests
                 return core;
             }
         }
-    }
 
-    [Collection("Input modules")]
-    public class SelreRenTests
-    {
         /// <summary>
-        /// A packet as the console sends it: the header (0x80 | module, 0x40 universal, 0x20 horn),
-        /// the length, the bytes and the checksum, each byte after the header masked as the
-        /// decoder unmasks it.
+        /// A packet as a console sends it: the header (0x80 | module, 0x40 universal, 0x20 horn),
+        /// the length, the bytes and the 7-bit checksum, each byte after the header masked with the
+        /// header's key as the decoders unmask it.
         /// </summary>
-        static byte[] Packet(WelvanixEnhancedScoreboard board, int header, params int[] data)
+        public static byte[] Packet(uint mapper, int header, int[] data)
         {
-            var mapper = ((uint[])typeof(WelvanixEnhancedScoreboard).GetField("_mappings", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(board))[header & 0x1F];
             var length = (uint)data.Length;
             var plain = data.Concat(new[] { (header + data.Length + data.Sum()) & 0x7F }).ToArray();
             var sent = new List<byte> { (byte)header, (byte)(length ^ (mapper & 0x7F)) };
@@ -52,7 +47,7 @@ namespace DisplayLink.Tests
         }
 
         /// <summary>Digit/value pairs from the given digit on; '.' lights the previous digit's point, ' ' is blank.</summary>
-        static int[] Digits(int start, string text)
+        public static int[] Digits(int start, string text)
         {
             var pairs = new List<int>();
             foreach (var c in text)
@@ -67,6 +62,19 @@ namespace DisplayLink.Tests
             }
             return pairs.ToArray();
         }
+    }
+
+    [Collection("Input modules")]
+    public class SelreRenTests
+    {
+        /// <summary>
+        /// A packet as the console sends it: the header (0x80 | module, 0x40 universal, 0x20 horn),
+        /// the length, the bytes and the checksum, each byte after the header masked as the
+        /// decoder unmasks it.
+        /// </summary>
+        static byte[] Packet(WelvanixEnhancedScoreboard board, int header, params int[] data) =>
+            InputTestCore.Packet(((uint[])typeof(WelvanixEnhancedScoreboard).GetField("_mappings", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(board))[header & 0x1F], header, data);
+
 
         /// <summary>A team-name command: seven characters a group, then the group's high bits.</summary>
         static int[] TeamName(char team, string name) => new int[] { 7, 1, team }.Concat(name.PadRight(7, '\0').Select(c => (int)c)).Concat(new[] { 0 }).ToArray();
@@ -82,10 +90,10 @@ namespace DisplayLink.Tests
             PluginLoader.GetAllInputs(inputs, new[] { "WELVANIX MultiSport" });
             var module = Assert.IsType<SelreRenInput>(inputs["WELVANIX MultiSport"]);
             var board = module.Scoreboard;
-            board.ProcessBytes(Packet(board, 0x80, Digits(0, " 7303 512")).Concat(Packet(board, 0x80, 0x1F, 5, 0x15))
+            board.ProcessBytes(Packet(board, 0x80, InputTestCore.Digits(0, " 7303 512")).Concat(Packet(board, 0x80, 0x1F, 5, 0x15))
                 .Concat(Packet(board, 0x9F, TeamName('H', "SHARKS"))).Concat(Packet(board, 0x9F, TeamName('G', "ORCAS")))
-                .Concat(Packet(board, 0x81, Digits(0, " 10.0").Concat(Digits(9, "21101")).ToArray()))
-                .Concat(Packet(board, 0x84, Digits(0, "1102.0"))).ToArray());
+                .Concat(Packet(board, 0x81, InputTestCore.Digits(0, " 10.0").Concat(InputTestCore.Digits(9, "21101")).ToArray()))
+                .Concat(Packet(board, 0x84, InputTestCore.Digits(0, "1102.0"))).ToArray());
             core.InputModules.TryGetValue("WELVANIX MultiSport", out var replaced);
             core.InputModules["WELVANIX MultiSport"] = module;
             try
@@ -132,7 +140,7 @@ namespace DisplayLink.Tests
         {
             using (var board = new WelvanixEnhancedScoreboard(null))
             {
-                board.ProcessBytes(Packet(board, 0x85, Digits(0, "12.345").Concat(new[] { 6 | 0x20, 0x66, 7, 0x5A }).Concat(Digits(8, "9.9.")).ToArray()));
+                board.ProcessBytes(Packet(board, 0x85, InputTestCore.Digits(0, "12.345").Concat(new[] { 6 | 0x20, 0x66, 7, 0x5A }).Concat(InputTestCore.Digits(8, "9.9.")).ToArray()));
                 var item = new TemplateDataItem("item", false, "Test", "", false, 5, startDigit, count, format) { DecimalPointPosition = 1, Options = options };
                 Assert.Equal(expected, board.GetDataItem(0, "MSD_TEST", null, null, repeatOffset, item));
             }
@@ -144,7 +152,7 @@ namespace DisplayLink.Tests
             using (var board = new WelvanixEnhancedScoreboard(null))
             {
                 Assert.Throws<ArgumentOutOfRangeException>(() => board.GetDataItem(0, "MSD_TEST", null, null, null, new TemplateDataItem("item", false, "Test", "", false, 5, 0, 2, TemplateDataFormat.Text)));
-                var packet = Packet(board, 0x85, Digits(0, "42"));
+                var packet = Packet(board, 0x85, InputTestCore.Digits(0, "42"));
                 packet[packet.Length - 1] ^= 1;
                 board.ProcessBytes(packet);
                 Assert.Equal("", board.GetDataItem(0, "MSD_TEST", null, null, null, new TemplateDataItem("item", false, "Test", "", false, 5, 0, 2, TemplateDataFormat.DataDigits) { DecimalPointPosition = -1 }));

@@ -22,48 +22,14 @@ namespace DisplayLink.Tests
 
         public void Dispose() => module.Dispose();
 
-        /// <summary>
-        /// A packet as the console sends it: header, length, bytes and the 7-bit checksum of all
-        /// three, each byte after the header masked with the header's key as the decoder unmasks it.
-        /// </summary>
-        static byte[] Packet(int header, params int[] data)
-        {
-            var mapper = ((uint[])typeof(ZalbeTraInput).Assembly.GetType("Welvanix.DisplayLink.Inputs.ZalbeTra.WelvanixEnhancedScoreboard")
-                .GetField("_mappings", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))[header & 0x1F];
-            var length = (uint)data.Length;
-            var plain = data.Concat(new[] { (header + data.Length + data.Sum()) & 0x7F }).ToArray();
-            var sent = new List<byte> { (byte)header, (byte)(length ^ (mapper & 0x7F)) };
-            for (var k = 1; k <= plain.Length; k++)
-            {
-                var rotated = header % 2 == 1 ? RotateRight(mapper, (int)(length * k)) : RotateLeft(mapper, (int)(length * k));
-                sent.Add((byte)(plain[k - 1] ^ (rotated & 0x7F)));
-            }
-            return sent.ToArray();
-        }
-
-        static uint RotateRight(uint x, int n) => (x >> (n % 32)) | (x << (32 - n % 32));
-        static uint RotateLeft(uint x, int n) => (x << (n % 32)) | (x >> (32 - n % 32));
+        static byte[] Packet(int header, params int[] data) =>
+            InputTestCore.Packet(((uint[])typeof(ZalbeTraInput).Assembly.GetType("Welvanix.DisplayLink.Inputs.ZalbeTra.WelvanixEnhancedScoreboard")
+                .GetField("_mappings", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))[header & 0x1F], header, data);
 
         /// <summary>A packet for another pool (0-based): a 0x9F 0x11 packet carrying the pool and the inner packet in its own key.</summary>
         static byte[] Nested(int pool, byte[] packet) =>
             Packet(0x9F, new[] { 0x11, pool + 1, packet[0] & 0x7F }.Concat(packet.Skip(1).Select(b => (int)b)).ToArray());
 
-        /// <summary>Digit/value pairs from the given digit on; '.' lights the previous digit's point, ' ' is blank.</summary>
-        static int[] Digits(int start, string text)
-        {
-            var pairs = new List<int>();
-            foreach (var c in text)
-            {
-                if (c == '.')
-                {
-                    pairs[pairs.Count - 2] |= 0x40;
-                    continue;
-                }
-                pairs.Add(start++);
-                pairs.Add(c == ' ' ? 0 : c);
-            }
-            return pairs.ToArray();
-        }
 
         /// <summary>Command bytes: numbers as they are, text as its characters.</summary>
         static int[] Cmd(params object[] parts) => parts.SelectMany(p => p is string s ? s.Select(c => (int)c) : new[] { (int)p }).ToArray();
@@ -71,10 +37,10 @@ namespace DisplayLink.Tests
         /// <summary>A resting swimming board (running time 0.0), lane 1 and the event/heat module, closed by a lane-2 header.</summary>
         static byte[][] SwimStream(int eventNumber, int heat) => new[]
         {
-            Packet(0x80, Digits(4, "   00 ")),
-            Packet(0x81, Digits(0, " 1 2 10.2.45   3245")),
-            Packet(0x8C, Digits(1, " ").Concat(Digits(3, eventNumber.ToString().PadLeft(2))).Concat(Digits(7, heat.ToString().PadLeft(3))).ToArray()),
-            Packet(0x82, Digits(0, " 2")),
+            Packet(0x80, InputTestCore.Digits(4, "   00 ")),
+            Packet(0x81, InputTestCore.Digits(0, " 1 2 10.2.45   3245")),
+            Packet(0x8C, InputTestCore.Digits(1, " ").Concat(InputTestCore.Digits(3, eventNumber.ToString().PadLeft(2))).Concat(InputTestCore.Digits(7, heat.ToString().PadLeft(3))).ToArray()),
+            Packet(0x82, InputTestCore.Digits(0, " 2")),
         };
 
         string Item(string code, int? index = null, int? pool = null) => module.GetDataItem(code, 1, index, pool, null);
@@ -90,7 +56,7 @@ namespace DisplayLink.Tests
                 Packet(0x9F, Cmd(0x12, 1, 0x02, 0, 5, 0, 2, 11, "Men 100 Fly")),
                 Packet(0x9F, Cmd(0x12, 1, 0x03, 0, 6, 3, 0, "WALKERUSA")),
                 Packet(0x9F, Cmd(0x12, 1, 0x04)),
-                Packet(0x81, Digits(0, " 1")),
+                Packet(0x81, InputTestCore.Digits(0, " 1")),
             });
             var expected = new (string code, int? index, string value)[]
             {
@@ -114,10 +80,10 @@ namespace DisplayLink.Tests
             {
                 Packet(0x9F, Cmd(0x08, 1, 0x7F, 0x04, 0, 25, "Jane Diver".PadRight(20), "CAN  ")),
                 Packet(0x9F, Cmd(0x08, 1, 0x7F, 0x0C, 0x40, 1, "034560", "JANE DIVER".PadRight(32), "CAN  ", 0, 1)),
-                Packet(0x81, Digits(3, "1")), Packet(0x8B, Digits(4, " 3")),
-                Packet(0x8C, Digits(1, " ").Concat(Digits(3, "7")).ToArray()), Packet(0x8D, Digits(4, "345.60")),
-                Packet(0x90, Digits(4, " 105B")), Packet(0x91, Digits(4, "3.2")), Packet(0x93, Digits(4, " 76.80")),
-                Packet(0x81, Digits(3, "1   8.5")), Packet(0x82, Digits(3, "2")),
+                Packet(0x81, InputTestCore.Digits(3, "1")), Packet(0x8B, InputTestCore.Digits(4, " 3")),
+                Packet(0x8C, InputTestCore.Digits(1, " ").Concat(InputTestCore.Digits(3, "7")).ToArray()), Packet(0x8D, InputTestCore.Digits(4, "345.60")),
+                Packet(0x90, InputTestCore.Digits(4, " 105B")), Packet(0x91, InputTestCore.Digits(4, "3.2")), Packet(0x93, InputTestCore.Digits(4, " 76.80")),
+                Packet(0x81, InputTestCore.Digits(3, "1   8.5")), Packet(0x82, InputTestCore.Digits(3, "2")),
             });
             Assert.Equal(new[] { 0 }, scores);
             var expected = new Dictionary<string, string>
@@ -152,8 +118,8 @@ namespace DisplayLink.Tests
         {
             Feed(new[]
             {
-                Packet(0x82, Digits(0, " 3 5")), Packet(0x83, Digits(4, "25.3")),
-                Packet(0x81, Digits(4, " 80.0")), Packet(0x84, Digits(0, " 1 2")),
+                Packet(0x82, InputTestCore.Digits(0, " 3 5")), Packet(0x83, InputTestCore.Digits(4, "25.3")),
+                Packet(0x81, InputTestCore.Digits(4, " 80.0")), Packet(0x84, InputTestCore.Digits(0, " 1 2")),
             });
             var expected = new Dictionary<string, string>
             {
@@ -171,7 +137,7 @@ namespace DisplayLink.Tests
             var board = module.Scoreboard;
             board.EventChange += (s, e) => changes.Add($"event {e.PoolNumber} {e.EventNumber} {e.HeatNumber}");
             board.HeatChange += (s, e) => changes.Add($"heat {e.PoolNumber} {e.EventNumber} {e.HeatNumber}");
-            Feed(new[] { Packet(0x81, Digits(3, "1")), Packet(0x82, Digits(3, "2")) }.Select(p => Nested(1, p)));
+            Feed(new[] { Packet(0x81, InputTestCore.Digits(3, "1")), Packet(0x82, InputTestCore.Digits(3, "2")) }.Select(p => Nested(1, p)));
             Feed(SwimStream(5, 2).Select(p => Nested(2, p)));
             Feed(SwimStream(5, 3).Skip(2).Select(p => Nested(2, p)));
             Assert.Equal(new[] { Sport.SportLoader, Sport.Diving, Sport.Swimming, Sport.SportLoader }, board.CurrentSport.ToArray());
@@ -184,9 +150,9 @@ namespace DisplayLink.Tests
         [InlineData(true)]
         public void APacketWithABadChecksumIsDropped(bool nested)
         {
-            var packet = Packet(0x8C, Digits(1, " ").Concat(Digits(3, " 9")).ToArray());
+            var packet = Packet(0x8C, InputTestCore.Digits(1, " ").Concat(InputTestCore.Digits(3, " 9")).ToArray());
             packet[packet.Length - 1] ^= 1;
-            Feed(new[] { nested ? Nested(0, packet) : packet, Packet(0x8B, Digits(4, " 3")), Packet(0x82, Digits(0, " 2")) });
+            Feed(new[] { nested ? Nested(0, packet) : packet, Packet(0x8B, InputTestCore.Digits(4, " 3")), Packet(0x82, InputTestCore.Digits(0, " 2")) });
             Assert.Equal(new[] { "0", "3" }, new[] { Item("SCBD_SW_EV"), Item("SCBD_DV_RND") });
         }
 
