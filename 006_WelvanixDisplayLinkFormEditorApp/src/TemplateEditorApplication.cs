@@ -111,7 +111,7 @@ namespace Welvanix.DisplayLink.FormEditorApplication
                             Environment.Exit(0);
                         }
                         break;
-					case DialogResult.No:
+					default:
 						Environment.Exit(0);
 						break;
 				}

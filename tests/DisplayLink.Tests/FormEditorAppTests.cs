@@ -76,6 +76,7 @@ namespace DisplayLink.Tests
 
         [Theory]
         [InlineData("n", null)]
+        [InlineData("Escape", null)]
         [InlineData("y", "License Activation")]
         public void EditorStartsTheCoreWithItsConfigurationThenAsksToActivateAndExitsWhenStillUnlicensed(string answer, string activationWindow)
         {
