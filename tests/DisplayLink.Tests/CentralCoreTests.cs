@@ -13,11 +13,10 @@ using WeifenLuo.WinFormsUI.Docking;
 using Welvanix.DisplayLink;
 using Welvanix.DisplayLink.CentralCore;
 using Welvanix.DisplayLink.GraphicsOutputs.Dummy;
+using Welvanix.DisplayLink.GraphicsOutputs.Overlay;
 using Welvanix.DisplayLink.Interfaces.DataInput;
 using Welvanix.DisplayLink.Interfaces.DataRouter;
-using Welvanix.DisplayLink.Interfaces.Decklink;
 using Welvanix.DisplayLink.Interfaces.GraphicsOutput;
-using Welvanix.DisplayLink.Interfaces.NdiVirtual;
 using Xunit;
 
 namespace DisplayLink.Tests
@@ -54,67 +53,6 @@ namespace DisplayLink.Tests
     [ModuleName("Test Unlicensed Input", IsLicensed = true)]
     public class TestUnlicensedInput : TestInputBase { }
 
-    /// <summary>Video devices: a DeckLink whose probe fails and an NDI source that is there.</summary>
-    public class TestDeckLink : IDeckLinkVideo
-    {
-        public bool IsDeckLinkInstalled() => throw new System.Runtime.InteropServices.COMException();
-        public void InitializeDeckLink() { }
-        public void SetInput(int inputType) { }
-        public int GetProcAmpControl(ref DirectShowLib.VMR9ProcAmpControl control) => 0;
-        public int SetProcAmpControl(ref DirectShowLib.VMR9ProcAmpControl control) => 0;
-        public int GetProcAmpControlRange(ref DirectShowLib.VMR9ProcAmpControlRange range) => 0;
-        public bool SupportsSdi() => false;
-        public void SetVideoWindow(IntPtr outputHandle, IActiveDisplayPictureBox preview, int width, int height) { }
-        public void StartVideo(bool previewLive) { }
-        public void StopVideo() { }
-    }
-
-    public class TestNdi : INdiVirtual
-    {
-        public bool IsNdiVideoInstalled() => true;
-        public void SetVideoWindow(IntPtr outputHandle, IActiveDisplayPictureBox preview, int width, int height) { }
-        public void StartVideo() { }
-        public void StopVideo() { }
-    }
-
-    /// <summary>An output with an overlay layer, each layer drawn into its own bitmap.</summary>
-    [ModuleName("Test Overlay Output")]
-    public class TestOverlayOutput : IGraphicsOutputWithOverlay
-    {
-        public Bitmap Background, Overlay;
-        Graphics background, overlay;
-        public static Dictionary<string, OutputColor> SupportedOutputColors => new Dictionary<string, OutputColor> { { "Full Color", OutputColor.FullColor } };
-        public bool InitializeOutput(int width, int height, double pitch, OutputColor outputColor, Point position, int outputDevice, bool withOverlay)
-        {
-            Width = width; Height = height; Pitch = pitch; OutputColor = outputColor;
-            background = Graphics.FromImage(Background = new Bitmap(width, height));
-            overlay = Graphics.FromImage(Overlay = new Bitmap(width, height));
-            return true;
-        }
-        public bool InitializeOutput(int width, int height, double pitch, OutputColor outputColor, Point position, int outputDevice) => InitializeOutput(width, height, pitch, outputColor, position, outputDevice, false);
-        public bool ActiveDisplayFromBitmap() => true;
-        public string Authenticate(string hostAuth) => "";
-        public bool ClearDisplay() { background.Clear(Color.Black); return true; }
-        public bool ClearOverlayDisplay() { overlay.Clear(Color.Transparent); return true; }
-        public int DisplayMonitor { get; set; }
-        public bool DisplayBitmap(float redNormValue) => true;
-        public bool DisplayBitmap(Bitmap bitmap, float redNormValue) { background.DrawImage(bitmap, 0, 0, Width, Height); return true; }
-        public bool DisplayOverlayBitmap(float redNormValue) => true;
-        public float OverlayRedNormValue;
-        public bool DisplayOverlayBitmap(Bitmap bitmap, float redNormValue) { OverlayRedNormValue = redNormValue; overlay.DrawImage(bitmap, 0, 0, Width, Height); return true; }
-        public Point DisplayPosition { get; set; }
-        public void FinalizeOutput() { }
-        public object GetAllocator() => throw new System.Runtime.InteropServices.COMException();
-        public Bitmap GetBitmap() => Background;
-        public Graphics GetGraphics() => background;
-        public Graphics GetOverlayGraphics() => overlay;
-        public IntPtr GetHandle() => IntPtr.Zero;
-        public int Height { get; set; }
-        public int Width { get; set; }
-        public OutputColor OutputColor { get; set; }
-        public double Pitch { get; set; }
-    }
-
     [Collection("Input modules")]
     public class CentralCoreTests
     {
@@ -139,7 +77,7 @@ namespace DisplayLink.Tests
                 c.Config.SetValue("GraphicalOutputs", "GraphicalOutputCount", 3);
                 for (int i = 0; i < 3; i++)
                 {
-                    c.Config.SetValue("GraphicalOutputs", $"Output_{i}.Module", new[] { "Generic Output", "No Such Output", "Test Overlay Output" }[i]);
+                    c.Config.SetValue("GraphicalOutputs", $"Output_{i}.Module", new[] { "Generic Output", "No Such Output", "Overlay Output" }[i]);
                     c.Config.SetValue("GraphicalOutputs", $"Output_{i}.Width", 160);
                     c.Config.SetValue("GraphicalOutputs", $"Output_{i}.Height", 80);
                     c.Config.SetValue("GraphicalOutputs", $"Output_{i}.Color", "Full Color");
@@ -261,12 +199,11 @@ namespace DisplayLink.Tests
                 Assert.DoesNotContain("Test Unlicensed Input", c.InputModules.Keys);
                 Assert.DoesNotContain("TrackField", c.InputModules.Keys);
                 Assert.Same(c.InputModules["Test Input"].ItemList, c.AvailableItems["Test Input"]);
-                Assert.Null(PluginLoader.GetMatrox());
-                Assert.Equal(new[] { false, false, true }, new[] { c.MatroxInstalled, c.DeckLinkInstalled, c.NdiVideoInstalled });
+                                Assert.Equal(new[] { true, true, true }, new[] { c.MatroxInstalled, c.DeckLinkInstalled, c.NdiVideoInstalled });
 
                 c.InitializeOutputModules();
                 Assert.Equal(OutputColor.FullColor, c.OutputModules["Generic Output"].SupportedOutputColors["Full Color"]);
-                Assert.Equal(new[] { typeof(Dummy), typeof(TestOverlayOutput) }, c.ActiveGraphicsOutputs.Select(o => o.GraphicsOutput.GetType()));
+                Assert.Equal(new[] { typeof(Dummy), typeof(OverlayOutput) }, c.ActiveGraphicsOutputs.Select(o => o.GraphicsOutput.GetType()));
                 var output = c.ActiveGraphicsOutputs[0].GraphicsOutput;
                 Assert.Equal(new[] { 160, 80 }, new[] { output.Width, output.Height });
                 Assert.Equal(OutputColor.FullColor, output.OutputColor);
@@ -455,17 +392,21 @@ namespace DisplayLink.Tests
             lock (sync)
             {
                 var c = Core();
-                var output = (TestOverlayOutput)c.ActiveGraphicsOutputs[1].GraphicsOutput;
+                var output = c.ActiveGraphicsOutputs[1].GraphicsOutput;
+                var overlay = (Bitmap)typeof(OverlayOutput).GetField("overlayBmp", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(output);
                 c.SendGraphicToGraphicsOutput(1, Media("red.png", color: Color.Red), ImageDisplayMode.Crop, ImageAlignment.Center, Point.Empty, 1f, Color.Black, 1f, false);
                 c.SendTemplateToGraphicsOutput(1, Media("overlay.tpl", "<template><text x='0' y='0' width='80' height='80' background='Lime' /></template>"), true);
-                Assert.True(WaitFor(() => Row(output.Overlay) == "lime,lime,clear" && Row(output.Background) == "red,red,red"));
+                Assert.True(WaitFor(() => Row(overlay) == "lime,lime,clear" && Row(output.GetBitmap()) == "red,red,red"));
                 c.SendGraphicToGraphicsOutput(1, Media("blue.png", color: Color.Blue), ImageDisplayMode.Crop, ImageAlignment.Center, Point.Empty, 1f, Color.Black, 2f, true);
-                Assert.True(WaitFor(() => Row(output.Overlay) == "blue,blue,blue" && Row(output.Background) == "red,red,red"));
-                Assert.True(WaitFor(() => output.OverlayRedNormValue == 2f));
+                Assert.True(WaitFor(() => Row(overlay) == "blue,blue,blue" && Row(output.GetBitmap()) == "red,red,red"));
+                Assert.Equal(2f, typeof(GraphicsOutputManager).GetField("overlayRedNormValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c.ActiveGraphicsOutputs[1]));
 
                 Assert.True(c.ClearGraphicsOutput(1));
-                Assert.True(WaitFor(() => Row(output.Background) == "black,black,black"));
-                Assert.Equal("blue,blue,blue", Row(output.Overlay));
+                Assert.True(WaitFor(() => Row(output.GetBitmap()) == "black,black,black"));
+                Assert.Equal("blue,blue,blue", Row(overlay));
+                c.ActiveGraphicsOutputs[1].ClearOverlayDisplay(null, null);
+                Assert.True(WaitFor(() => Row(overlay) == "clear,clear,clear"));
+                Assert.Equal("black,black,black", Row(output.GetBitmap()));
                 Assert.False(c.ClearGraphicsOutput(2));
             }
         }
@@ -566,10 +507,10 @@ namespace DisplayLink.Tests
                     Assert.Equal(c.ActiveGraphicsOutputs[1].DisplayPaused, Field<ToolStripMenuItem>("pauseDisplayToolStripMenuItem").Checked);
                 }
 
-                var output = (TestOverlayOutput)c.ActiveGraphicsOutputs[1].GraphicsOutput;
+                var output = c.ActiveGraphicsOutputs[1].GraphicsOutput;
                 var drop = new DragEventArgs(new DataObject(new FileMetadata(BlueTemplate)), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move);
                 typeof(ActiveDisplayPanel).GetMethod("PictureBox1_DragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { panel.PictureBox1, drop });
-                Assert.True(WaitFor(() => Row(output.Background) == "blue,blue,blue"));
+                Assert.True(WaitFor(() => Row(output.GetBitmap()) == "blue,blue,blue"));
             }
         }
     }

@@ -15,7 +15,7 @@ namespace DisplayLink.Tests
     /// <summary>
     /// The main application's library, item preview and the editors it opens, worked through MainForm
     /// as the start program runs it (MainApplicationTests' driver), with one output set up in the
-    /// configuration file: the Generic Output, or an output with an overlay (CentralCoreTests').
+    /// configuration file: the Generic Output, or the Overlay Output.
     /// The library is the user's own folder: each test works in a folder of its own there.
     /// </summary>
     public class MainAppLibraryTests : IDisposable
@@ -51,7 +51,7 @@ namespace DisplayLink.Tests
         {
             string old = Path.Combine(Path.GetTempPath(), "old.tpl");
             File.WriteAllText(old, "Text 1\n");
-            string[] seen = RunOn("Test Overlay Output", "tree:" + Name, "glyph:" + Name, "tree:" + Name, "select:" + Name, "tool:New Folder", "name:Sub",
+            string[] seen = RunOn("Overlay Output", "tree:" + Name, "glyph:" + Name, "tree:" + Name, "select:" + Name, "tool:New Folder", "name:Sub",
                 "tool:Add", "open:" + old, "msg:OK", "wait", "tree:" + Name, "select:a.tpl", "key:Return", "display",
                 "menu:Send to Board - Overlay", "select:b.png", "menu:Send to Board - Background", "display", "rename:c.png", "wait", "tree:" + Name, "select:Sub", "tool:Delete", "msg:Yes", "wait", "tree:" + Name);
             File.Delete(old);

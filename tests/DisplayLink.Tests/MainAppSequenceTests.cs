@@ -15,7 +15,7 @@ namespace DisplayLink.Tests
 {
     /// <summary>
     /// The sequence editor, scheduler, quick messages and live video windows of the main application,
-    /// each run a start of the real program from its own folder (no test plug-ins or video devices
+    /// each run a start of the real program from its own folder (no test plug-ins
     /// beside it) in an application domain of its own, with its data in a fresh folder and one
     /// Generic Output configured; a script here works the windows as a step of MainApplicationTests' driver.
     /// </summary>
@@ -210,18 +210,20 @@ namespace DisplayLink.Tests
         }
 
         [Fact]
-        public void LiveVideoWithoutDevicesSaysSoAndTheDeckLinkProcAmpIsSavedToAndLoadedFromXml()
+        public void LiveVideoShowsOnTheOutputAndTheDeckLinkProcAmpSetsTheCardAndIsSavedToAndLoadedFromXml()
         {
             string[] seen = Run(NewDataFolder(), nameof(LiveVideo));
             Assert.Equal(new[]
             {
-                "installed:False|False|False",
+                "installed:True|True|True",
+                "display:Live Video (Ch. 1)",
                 "display:Blank",
-                "inputs:Composite|Component|S-Video",
-                "display:Live Video (Composite)|False",
-                "input:SDI",
-                "saved:1.5",
-                "loaded:1.50|1.5",
+                "input:SDI|Composite,Component,S-Video,SDI",
+                "display:Live Video (SDI)|True",
+                "set:50.00|50|50",
+                "saved:50",
+                "loaded:50.00|50|50",
+                "defaults:0.00|0|0",
             }, seen);
         }
 
@@ -231,69 +233,47 @@ namespace DisplayLink.Tests
             DisplayLinkCore core = DisplayLinkCore.GetDisplayLinkCore();
             d.See("installed:" + core.MatroxInstalled + "|" + core.DeckLinkInstalled + "|" + core.NdiVideoInstalled);
             d.Do(() => Click(Field(main, "buttonBarForm"), "Live Video"));
-            d.Ui(() => Click(Field(main, "liveVideoForm"), "Start Live Video"));
-            d.See("display:" + d.DisplayText());
-
-            d.Do(() => Click(Field(main, "buttonBarForm"), "Live Video DeckLink"));
-            var deckLink = (Form)d.Ui(() => Field(main, "liveVideoDeckLinkForm"));
-            d.See("inputs:" + d.Ui(() => string.Join("|", ((ComboBox)Field(deckLink, "ComboBoxInput")).Items.Cast<string>())));
-            d.Ui(() => Click(deckLink, "Start Video"));
-            d.See("display:" + d.DisplayText() + "|" + d.Ui(() => ((Button)Field(deckLink, "ButtonSaveToFile")).Enabled));
-            d.Ui(() => Click(deckLink, "Stop Video"));
-
-            // With an SDI card, last set to SDI, the window opens on SDI; the ProcAmp comes on once the
-            // video runs and its settings go to an XML file and come back.
-            typeof(GraphicsOutputManager).GetField("_deckLinkControl", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(core.ActiveGraphicsOutputs[0], new ProcAmpCard());
-            core.Config.SetValue("DeckLink", "Input0", 3);
-            deckLink = d.Ui(() =>
-            {
-                var form = new Form_LiveVideoDeckLink();
-                form.Show((WeifenLuo.WinFormsUI.Docking.DockPanel)Field(main, "dockPanel1"), WeifenLuo.WinFormsUI.Docking.DockState.Document);
-                return form;
-            });
-            d.See("input:" + d.Ui(() => ((ComboBox)Field(deckLink, "ComboBoxInput")).SelectedItem));
-            var brightness = (TrackBar)Field(deckLink, "TrackBarBrightness");
-            string file = Path.Combine(d.Data, "ProcAmp.xml");
+            var live = (Form)d.Ui(() => Field(main, "liveVideoForm"));
             d.Ui(() =>
             {
-                Click(deckLink, "Start Video");
-                brightness.Value = 1500;
+                ((RadioButton)Field(live, "RadioButtonFirst2")).Checked = true;
+                Click(live, "Start Live Video");
             });
+            d.See("display:" + d.DisplayText());
+            d.Ui(() => Click(live, "Stop Live Video"));
+            Thread.Sleep(500);
+            d.See("display:" + d.DisplayText());
+
+            // Last set to SDI, the window opens on SDI; the ProcAmp comes on with the card's values once
+            // the video runs, and its settings go to the card, to an XML file and back.
+            core.Config.SetValue("DeckLink", "Input0", 3);
+            d.Do(() => Click(Field(main, "buttonBarForm"), "Live Video DeckLink"));
+            var deckLink = (Form)d.Ui(() => Field(main, "liveVideoDeckLinkForm"));
+            var input = (ComboBox)Field(deckLink, "ComboBoxInput");
+            d.See("input:" + d.Ui(() => input.SelectedItem + "|" + string.Join(",", input.Items.Cast<string>())));
+            d.Ui(() => Click(deckLink, "Start Video"));
+            Thread.Sleep(500);
+            d.See("display:" + d.DisplayText() + "|" + d.Ui(() => ((Button)Field(deckLink, "ButtonSaveToFile")).Enabled));
+            var brightness = (TrackBar)Field(deckLink, "TrackBarBrightness");
+            string Brightness() => d.Ui(() =>
+            {
+                var card = new DirectShowLib.VMR9ProcAmpControl();
+                core.ActiveGraphicsOutputs[0].GetProcAmpControl(ref card);
+                return ((Label)Field(deckLink, "LabelBrightnessValue")).Text + "|" + card.Brightness + "|" + core.Config.GetValue("DeckLink", "Brightness0", 0d);
+            });
+            d.Ui(() => brightness.Value = 1500);
+            d.See("set:" + Brightness());
+            string file = Path.Combine(d.Data, "ProcAmp.xml");
             d.Do(() => Click(deckLink, "Save To File"));
             d.FileDialog(file, "Save");
             d.See("saved:" + System.Xml.Linq.XDocument.Load(file).Root.Element("Brightness").Value);
             d.Ui(() => brightness.Value = 500);
             d.Do(() => Click(deckLink, "Load From File"));
             d.FileDialog(file, "Open");
-            d.See("loaded:" + d.Ui(() => ((Label)Field(deckLink, "LabelBrightnessValue")).Text + "|" + core.Config.GetValue("DeckLink", "Brightness0", 0d)));
+            d.See("loaded:" + Brightness());
+            d.Ui(() => Click(deckLink, "Restore Defaults"));
+            d.See("defaults:" + Brightness());
         }
-    }
-
-    /// <summary>An SDI video card with the four ProcAmp settings, each from 0 to 2 (its probe fails, so no loader takes it).</summary>
-    public class ProcAmpCard : Welvanix.DisplayLink.Interfaces.Decklink.IDeckLinkVideo
-    {
-        public bool IsDeckLinkInstalled() => throw new System.Runtime.InteropServices.COMException();
-        public void InitializeDeckLink() { }
-        public void SetInput(int inputType) { }
-        public int GetProcAmpControl(ref DirectShowLib.VMR9ProcAmpControl control)
-        {
-            control.dwFlags = DirectShowLib.VMR9ProcAmpControlFlags.Brightness | DirectShowLib.VMR9ProcAmpControlFlags.Contrast
-                | DirectShowLib.VMR9ProcAmpControlFlags.Hue | DirectShowLib.VMR9ProcAmpControlFlags.Saturation;
-            control.Brightness = control.Contrast = control.Hue = control.Saturation = 1;
-            return 0;
-        }
-        public int SetProcAmpControl(ref DirectShowLib.VMR9ProcAmpControl control) => 0;
-        public int GetProcAmpControlRange(ref DirectShowLib.VMR9ProcAmpControlRange range)
-        {
-            range.MinValue = 0;
-            range.MaxValue = 2;
-            return 0;
-        }
-        public bool SupportsSdi() => true;
-        public void SetVideoWindow(IntPtr outputHandle, Welvanix.DisplayLink.Interfaces.DataRouter.IActiveDisplayPictureBox preview, int width, int height) { }
-        // As the card's video graph reports it running.
-        public void StartVideo(bool previewLive) => DisplayLinkCore.GetDisplayLinkCore().ActiveGraphicsOutputs[0].LiveVideoStarted = true;
-        public void StopVideo() { }
     }
 
     /// <summary>The driver's step "script:Name": runs MainAppSequenceTests.Name on the driver's thread, with the helpers below.</summary>
