@@ -1458,9 +1458,9 @@ namespace PrivoTra.Calendars
 				bool valid = enteredCalendar.recalcPointOnDrag(ref recalcPt);
 				calendar.canEip = null;
 
-				// Bit 8 of KeyState is the Ctrl key. Ctrl, or data that came from outside this
-				// calendar, makes the drag a copy.
-				drgevent.Effect = (drgevent.KeyState & 8) != 0 || Outer ? DragDropEffects.Copy : DragDropEffects.Move;
+				// Bit 8 of KeyState is the Ctrl key, which Mono leaves 0, so ModifierKeys is read too.
+				// Ctrl, or data that came from outside this calendar, makes the drag a copy.
+				drgevent.Effect = (drgevent.KeyState & 8) != 0 || (Control.ModifierKeys & Keys.Control) != 0 || Outer ? DragDropEffects.Copy : DragDropEffects.Move;
 				bool isCopying = drgevent.Effect == DragDropEffects.Copy;
 				// The copy state is re-evaluated on every move, so pressing or releasing Ctrl
 				// mid-drag switches between the clones and the originals.

@@ -20,6 +20,7 @@ namespace Welvanix.DisplayLink.Inputs.ZalbeTra {
         public OptionPanel_Aquatics(ZalbeTraInput input) {
             _dlc = DisplayLinkCore.GetDisplayLinkCore();
             _input = input;
+            Size = new System.Drawing.Size(320, 120);
             _port.Items.AddRange(SerialPort.GetPortNames());
             Controls.Add(new Label { Left = 10, Top = 23, Width = 130, Text = "Console port" });
             Controls.Add(_port);

@@ -21,6 +21,7 @@ namespace Welvanix.DisplayLink.Inputs.SelreRen
         {
             _dlc = DisplayLinkCore.GetDisplayLinkCore();
             _input = input;
+            Size = new System.Drawing.Size(300, 60);
             _port.Items.AddRange(SerialPort.GetPortNames());
             Controls.Add(new Label { Left = 10, Top = 23, Width = 110, Text = "Console port" });
             Controls.Add(_port);

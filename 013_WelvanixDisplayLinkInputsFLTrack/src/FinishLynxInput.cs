@@ -215,14 +215,22 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 
 		internal override void SetupComPort(string portName)
 		{
-			AttachPort(new SerialPort
+			var port = new SerialPort
 			{
 				BaudRate = 115200,
 				DataBits = 8,
 				Parity = Parity.None,
-				ParityReplace = 0,
 				StopBits = StopBits.One
-			}, portName);
+			};
+			try
+			{
+				port.ParityReplace = 0;
+			}
+			catch (NotImplementedException)
+			{
+				// Mono's SerialPort has no parity replacement; its ports never replace bytes.
+			}
+			AttachPort(port, portName);
 		}
 
 		internal override void ProcessBytes(byte[] readBuffer)

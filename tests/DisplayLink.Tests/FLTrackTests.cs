@@ -11,13 +11,6 @@ namespace DisplayLink.Tests
     [Collection("Input modules")]
     public class FLTrackTests
     {
-        /// <summary>FinishLynx without its serial port, which Mono cannot set up (its SerialPort does not implement ParityReplace).</summary>
-        sealed class PortlessFinishLynx : FinishLynxInput
-        {
-            public PortlessFinishLynx() : base("") { }
-            internal override void SetupComPort(string portName) { }
-        }
-
         /// <summary>A FinishLynx packet: CR, two bytes, the kind ('0' results, '1' running time), four bytes, the body, EOT.</summary>
         static byte[] FinishLynx(char kind, string body) => Encoding.UTF8.GetBytes("\rAA" + kind + "    " + body + "\u0004");
 
@@ -32,7 +25,7 @@ namespace DisplayLink.Tests
         public void FinishLynxResultsGiveTitleOfficialFlagAndLinesByCode()
         {
             InputTestCore.Get();
-            var input = new PortlessFinishLynx();
+            var input = new FinishLynxInput("");
             input.ProcessBytes(FinishLynx('0', "100m Dash Final|OFFICIAL".PadRight(30)
                 + FinishLynxLine("1", "Bolt, Usain", "4", "Jamaica", "9.58") + FinishLynxLine("2", "Gay, Tyson", "5", "USA", "9.71")));
             Assert.Equal("100m Dash Final", input.EventTitle);
@@ -52,7 +45,7 @@ namespace DisplayLink.Tests
         public void FinishLynxRunningTimePacketGivesTheRunningTime()
         {
             InputTestCore.Get();
-            var input = new PortlessFinishLynx();
+            var input = new FinishLynxInput("");
             input.ProcessBytes(FinishLynx('1', "12.3"));
             Assert.Equal("12.3", input.GetDataItem("FLHT_FL_RT", null, null, null));
             Assert.Empty(input.Results);
