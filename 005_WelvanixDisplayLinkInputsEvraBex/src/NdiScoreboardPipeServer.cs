@@ -492,10 +492,38 @@ namespace Welvanix.DisplayLink.Inputs.EvraBex
                 // now tell the client our version.
                 SendViaPipe(new ApiVersionNumberMessage() {VersionNumber = "7"});
 
-                if (!ReadMessages(ref shouldExit))
+                while (true)
                 {
-                    // The pipe was disposed, so the thread exits without closing it again.
-                    return;
+                    MessageBase message;
+                    try
+                    {
+                        message = Serializer.DeserializeWithLengthPrefix<MessageBase>(_pipeToServer, PrefixStyle.Base128);
+                    }
+                    catch (ObjectDisposedException ode)
+                    {
+                        // The pipe was disposed, so the thread exits without closing it again.
+                        return;
+                    }
+                    catch (ProtoException pe)
+                    {
+                        // A malformed or truncated frame ends this connection only. The outer loop
+                        // then creates a new pipe.
+                        break;
+                    }
+                    catch (EndOfStreamException eose)
+                    {
+                        // protobuf-net throws this for a frame cut short by a client that went away:
+                        // the same case.
+                        break;
+                    }
+
+                    // A null message means the stream ended, which is treated as a disconnect.
+                    if (message == null)
+                        break;
+
+                    // shouldExit is the _needToExit field passed by ref, so "quit" sets that field
+                    // directly.
+                    shouldExit = ProcessMessage(message);
                 }
 
                 if (shouldExit)
@@ -507,45 +535,6 @@ namespace Welvanix.DisplayLink.Inputs.EvraBex
                 // only one instance is allowed.
                 _pipeToServer.Close();
                 _pipeToServer.Dispose();
-            }
-        }
-
-        /// <summary>
-        /// Reads and handles the connected client's messages until the connection ends. False when
-        /// the pipe was disposed.
-        /// </summary>
-        private bool ReadMessages(ref bool shouldExit)
-        {
-            while (true)
-            {
-                MessageBase message;
-                try
-                {
-                    message = Serializer.DeserializeWithLengthPrefix<MessageBase>(_pipeToServer, PrefixStyle.Base128);
-                }
-                catch (ObjectDisposedException ode)
-                {
-                    return false;
-                }
-                catch (ProtoException pe)
-                {
-                    // A malformed or truncated frame ends this connection only. The outer loop
-                    // then creates a new pipe.
-                    return true;
-                }
-                catch (EndOfStreamException eose)
-                {
-                    // protobuf-net throws this for a frame cut short by a client that went away.
-                    return true;
-                }
-
-                // A null message means the stream ended, which is treated as a disconnect.
-                if (message == null)
-                    return true;
-
-                // shouldExit is the _needToExit field passed by ref, so "quit" sets that field
-                // directly.
-                shouldExit = ProcessMessage(message);
             }
         }
 

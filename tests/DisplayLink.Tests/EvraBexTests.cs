@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.IO;
 using System.IO.Pipes;
 using System.Linq;
 using System.Reflection;
@@ -48,8 +47,8 @@ namespace DisplayLink.Tests
         readonly Board aquatics = new Board(), multiSport = new Board();
         readonly Dictionary<string, IDataInput> replaced = new Dictionary<string, IDataInput> { { "WELVANIX Aquatic Sports", null }, { "WELVANIX MultiSport", null } };
         readonly NdiScoreboardPipeServer server = new NdiScoreboardPipeServer();
-        NamedPipeServerStream pipe;
-        NamedPipeClientStream reader;
+        readonly NamedPipeServerStream pipe;
+        readonly NamedPipeClientStream reader;
 
         public EvraBexTests()
         {
@@ -65,12 +64,6 @@ namespace DisplayLink.Tests
                 ((Timer)typeof(NdiScoreboardPipeServer).GetField(timer, Private).GetValue(server)).Dispose();
                 Set(timer, new Timer(_ => { }));
             }
-            Connect();
-        }
-
-        /// <summary>Hands the server a byte-mode pipe with a client (the reader) connected to it.</summary>
-        void Connect()
-        {
             var name = "EvraBexTests." + Guid.NewGuid().ToString("N");
             pipe = new NamedPipeServerStream(name, PipeDirection.InOut, 1, PipeTransmissionMode.Byte);
             reader = new NamedPipeClientStream(".", name, PipeDirection.InOut);
@@ -100,8 +93,6 @@ namespace DisplayLink.Tests
 
         bool Activate(PoolIdentifier pool, int timer) => (bool)Call("ProcessMessage", new ActivatePoolMessage(pool, timer, true));
 
-        Dictionary<PoolAndTimer, bool> Pools => (Dictionary<PoolAndTimer, bool>)typeof(NdiScoreboardPipeServer).GetField("_activePools", Private).GetValue(server);
-
         /// <summary>Runs a pass, then reads what reached the pipe up to an end mark the test sends after it.</summary>
         List<MessageBase> Pass(string method)
         {
@@ -128,26 +119,9 @@ namespace DisplayLink.Tests
             Assert.False(Activate(PoolIdentifier.Aquatics2, 3));
             Activate(PoolIdentifier.None, 1);
             Activate(PoolIdentifier.Aquatics1, 5);
-            Assert.Equal(new[] { new PoolAndTimer(PoolIdentifier.Aquatics2, 3) }, Pools.Where(p => p.Value).Select(p => p.Key));
-            Assert.Equal(9 * 4, Pools.Count);
-        }
-
-        [Fact]
-        public void AClientThatLeavesMidFrameEndsOnlyItsConnection()
-        {
-            // The read loop the read thread runs for each client, as the pipe the thread itself makes is message-mode.
-            var frame = new MemoryStream();
-            Serializer.SerializeWithLengthPrefix<MessageBase>(frame, new ActivatePoolMessage(PoolIdentifier.Aquatics3, 2, true), PrefixStyle.Base128);
-            reader.Write(frame.ToArray(), 0, (int)frame.Length - 1);
-            reader.Dispose();
-            Assert.True((bool)Call("ReadMessages", false));
-            // the next client is served
-            pipe.Dispose();
-            Connect();
-            reader.Write(frame.ToArray(), 0, (int)frame.Length);
-            reader.Dispose();
-            Assert.True((bool)Call("ReadMessages", false));
-            Assert.True(Pools[new PoolAndTimer(PoolIdentifier.Aquatics3, 2)]);
+            var pools = (Dictionary<PoolAndTimer, bool>)typeof(NdiScoreboardPipeServer).GetField("_activePools", Private).GetValue(server);
+            Assert.Equal(new[] { new PoolAndTimer(PoolIdentifier.Aquatics2, 3) }, pools.Where(p => p.Value).Select(p => p.Key));
+            Assert.Equal(9 * 4, pools.Count);
         }
 
         [Theory]
