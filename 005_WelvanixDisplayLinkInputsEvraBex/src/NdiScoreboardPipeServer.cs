@@ -510,6 +510,12 @@ namespace Welvanix.DisplayLink.Inputs.EvraBex
                         // then creates a new pipe.
                         break;
                     }
+                    catch (EndOfStreamException eose)
+                    {
+                        // protobuf-net throws this for a frame cut short by a client that went away:
+                        // the same case.
+                        break;
+                    }
 
                     // A null message means the stream ended, which is treated as a disconnect.
                     if (message == null)
