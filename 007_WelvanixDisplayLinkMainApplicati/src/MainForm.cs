@@ -416,17 +416,20 @@ namespace Welvanix.DisplayLink.MainApplicationBase
         {
             try
             {
-                // cmd runs ping on localhost four times, which waits about three seconds, and then
-                // starts the entry executable again. The pause gives this process time to close
-                // before the new copy starts. A failure to launch is only written to the console,
-                // and the form stays open.
+                // On Windows cmd runs ping on localhost four times, which waits about three seconds,
+                // and then starts the entry executable again; elsewhere sh sleeps three seconds and
+                // then starts the entry assembly again under mono. The pause gives this process time
+                // to close before the new copy starts. A failure to launch is only written to the
+                // console, and the form stays open.
+                bool windows = Environment.OSVersion.Platform == PlatformID.Win32NT;
                 Process.Start(new ProcessStartInfo()
                 {
-                    Arguments = "/C ping 127.0.0.1 -n  4 && \"" + System.Reflection.Assembly.GetEntryAssembly().Location + "\"",
+                    Arguments = windows ? "/C ping 127.0.0.1 -n  4 && \"" + System.Reflection.Assembly.GetEntryAssembly().Location + "\""
+                        : "-c \"sleep 3 && mono '" + System.Reflection.Assembly.GetEntryAssembly().Location + "'\"",
                     WindowStyle = ProcessWindowStyle.Hidden,
                     CreateNoWindow = true,
                     UseShellExecute = false,
-                    FileName = "cmd.exe"
+                    FileName = windows ? "cmd.exe" : "/bin/sh"
                 });
                 this.Close();
             }

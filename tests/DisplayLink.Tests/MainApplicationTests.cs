@@ -156,6 +156,25 @@ namespace DisplayLink.Tests
         }
 
         [Fact]
+        public void AnsweringYesToTheRestartQuestionClosesTheProgramAndStartsItAgainUnderMono()
+        {
+            string data = NewDataFolder();
+            string[] seen = Run(data, "", "terms:accept", "ask:Yes", "uncheck:Test Window Input: Scoreboard", "click:Save", "msg:Yes");
+            Assert.DoesNotContain(seen, s => s.StartsWith("error:"));
+            // The new program is mono running the same executable with this run's data folder.
+            string cmdline = "mono\0" + Path.Combine(BinFolder, "Welvanix.DisplayLink.MainApplication.exe") + "\0";
+            string pid = null;
+            for (int i = 0; i < 100 && pid == null; i++, Thread.Sleep(200))
+                pid = Directory.GetDirectories("/proc").Select(Path.GetFileName).FirstOrDefault(p =>
+                {
+                    try { return File.ReadAllText("/proc/" + p + "/cmdline") == cmdline && File.ReadAllText("/proc/" + p + "/environ").Contains("XDG_CONFIG_HOME=" + data + "\0"); }
+                    catch (Exception) { return false; }
+                });
+            Assert.NotNull(pid);
+            System.Diagnostics.Process.GetProcessById(int.Parse(pid)).Kill();
+        }
+
+        [Fact]
         public void SchedulerLabelTipsAboutAndTheResizeCommandWork()
         {
             string data = NewDataFolder();
