@@ -50,7 +50,7 @@ namespace PrivoTra.Calendars
 				switch (a.RecurrenceState)
 				{
 					case RecurrenceState.NoRecurring:
-						if (a.dateStop.Date >= startDay && a.dateStart.Date <= endDay)
+						if ((a.dateStop > startDay || a.dateStart >= startDay) && a.dateStart.Date <= endDay)
 							innerList.Add(a);
 						break;
 					case RecurrenceState.Master:
