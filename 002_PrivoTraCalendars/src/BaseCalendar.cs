@@ -1272,6 +1272,7 @@ namespace PrivoTra.Calendars
 			private readonly int saveResource;
 			private readonly int thisIdx;
 			private readonly int firstIdx;
+			private readonly List<Appointment> Originals;
 			public readonly bool Outer;
 			public bool Valid = true;
 
@@ -1299,6 +1300,7 @@ namespace PrivoTra.Calendars
 						Changes.Add(ap);
 						break;
 				} // switch
+				Originals = Changes;
 				Delta = delta;
 				Outer = outer;
 				// dateZero is the start of the first moved appointment. Move uses it to place the
@@ -1356,7 +1358,7 @@ namespace PrivoTra.Calendars
 				{
 					// Dropping copy mode removes the clones and switches back to the originals.
 					foreach (Appointment ap in Changes) ap.coll.Remove(ap);
-					Changes = new List<Appointment>(Base.Linked);
+					Changes = Originals;
 				} // if
 
 				moveToCalendar(enteredCalendar);
@@ -2647,7 +2649,11 @@ namespace PrivoTra.Calendars
 					{
 						Appointment ap = editAppointment;
 						if (!CheckReccurenceException(ap.Start, ref ap, AppointmentChangeReason.EditEnd))
+						{
+							Controls.Remove(args.Control);
+							args.Control.Dispose();
 							return false;
+						}
 
 						ap.Text = args.Control.Text; // 'ap' may be = null
 						OnAppointmentChanged(new AppointmentEventArgs(ap, AppointmentChangeReason.EditEnd, addingNew ? ProposalDbAction.AddNew : ProposalDbAction.Update));
