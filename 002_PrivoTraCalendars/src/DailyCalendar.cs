@@ -1542,6 +1542,10 @@ namespace PrivoTra.Calendars
             int maxHourValue = (int)FirstHourOfDay.TotalSeconds;
             int hourItemCount1 = this.hourItemCount;
             int secs = (int)CellTimeSpan.TotalSeconds;
+            // FirstHour before FirstHourOfDay belongs to the end of the logical day.
+            int hourValue = (int)FirstHour.TotalSeconds - maxHourValue;
+            if (hourValue < 0)
+                hourValue += 86400;
 
             // items to fill the page size
             int itms = secs * hourItemCount1;
@@ -1550,7 +1554,7 @@ namespace PrivoTra.Calendars
             {
                 vScroll.Minimum = 0;
                 vScroll.Maximum = 86400;
-                vScroll.Value = (int)FirstHour.TotalSeconds - maxHourValue;
+                vScroll.Value = hourValue;
                 vScroll.SmallChange = secs;
                 vScroll.LargeChange = itms;
 
@@ -1561,7 +1565,7 @@ namespace PrivoTra.Calendars
             #endregion
 
             // move outside the hours if required
-            if ((int)FirstHour.TotalSeconds + itms > 86400 + maxHourValue)
+            if (hourValue + itms > 86400)
                 FirstHour = TimeSpan.FromSeconds(86400 + maxHourValue - itms);
         }
 
