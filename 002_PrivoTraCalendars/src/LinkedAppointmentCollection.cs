@@ -83,7 +83,7 @@ namespace PrivoTra.Calendars
 			
 			LinkedList<int> list = new LinkedList<int>();
 
-			if (includeCurrent)
+			if (includeCurrent && current.coll != null && current.RecurrenceState != RecurrenceState.Master)
 				list.AddLast(current.coll.IndexOf(current));
 			collectRecurrently(list);
 
