@@ -31,7 +31,7 @@ namespace PrivoTra.Calendars {
 
         /// <summary>Discards any changes, made to the appointment.</summary>
         protected virtual void Dispose(bool disposing) {
-            if(exception!=null) {
+            if(disposing && exception!=null) {
                 // The exception is looked up before removal, so nothing happens if it is no longer
                 // in the list.
                 int n=ap.Recurrence.Exceptions.IndexOf(exception);
