@@ -477,6 +477,7 @@ public  class RecurrenceControl : PatternControl
         this.YearlyPattern.Font = null;
         this.YearlyPattern.Name = "YearlyPattern";
         this.YearlyPattern.Tag = PrivoTra.Calendars.RecurrenceType.Yearly;
+            this.YearlyPattern.PatternChanged += Pattern_PatternChanged;
         // 
         // MonthlyPattern
         // 
@@ -487,6 +488,7 @@ public  class RecurrenceControl : PatternControl
         this.MonthlyPattern.Font = null;
         this.MonthlyPattern.Name = "MonthlyPattern";
         this.MonthlyPattern.Tag = PrivoTra.Calendars.RecurrenceType.Monthly;
+            this.MonthlyPattern.PatternChanged += Pattern_PatternChanged;
         // 
         // WeeklyPattern
         // 
