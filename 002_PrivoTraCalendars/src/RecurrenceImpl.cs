@@ -14,6 +14,7 @@ namespace PrivoTra.Calendars
                 start = start.AddDays(-pattern.PatternEndTime.Days);
 
             int count = int.MaxValue;
+            DateTime? emitStart = null;
             if (limit)
             {
                 if (start < pattern.PatternStartDate)
@@ -21,10 +22,10 @@ namespace PrivoTra.Calendars
 
                 if (pattern.Range == RecurrenceRange.NumberOfOccurrences)
                 {
-                    // Counting must begin at the pattern's first occurrence, so the caller's start
-                    // is replaced. The counter then also counts occurrences that fall before the
-                    // range and are not returned.
-                    start = pattern.PatternStartDate;
+                    // Counting must begin at the pattern's first occurrence, so emitting starts
+                    // there while the caller's start still filters. The counter then also counts
+                    // occurrences that fall before the range and are not returned.
+                    emitStart = pattern.PatternStartDate;
                     count = pattern.Occurrences;
                 }
                 if (pattern.Range == RecurrenceRange.ToDate &&
@@ -34,7 +35,7 @@ namespace PrivoTra.Calendars
 
             // Emit may yield dates before start (whole weeks or months) and after end. This loop
             // filters both sides and owns the only stop for Weekly's endless loop.
-            foreach (DateTime time in Emit(start, end, pattern))
+            foreach (DateTime time in Emit(emitStart ?? start, end, pattern))
             {
                 // implementations may emit dates past the end, so the end is checked here
                 if (time > end) 
