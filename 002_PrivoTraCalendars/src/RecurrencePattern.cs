@@ -6,6 +6,7 @@ namespace PrivoTra.Calendars {
 	using System.Drawing;
 	using System.Reflection;
 	using System.Runtime.InteropServices;
+	using System.Runtime.Serialization;
 	using System.Windows.Forms;
 
 	using PrivoTra;
@@ -33,7 +34,12 @@ namespace PrivoTra.Calendars {
 		TimeSpan								patternEndTime;
 		bool									regenerate;
 		[NonSerialized]
-		internal readonly Dictionary<DateTime, Appointment> occurrencesCache = new Dictionary<DateTime, Appointment>();
+		internal Dictionary<DateTime, Appointment> occurrencesCache = new Dictionary<DateTime, Appointment>();
+
+		[OnDeserialized]
+		void onDeserialized(StreamingContext context) {
+			this.occurrencesCache = new Dictionary<DateTime, Appointment>();
+		}
 
 		internal RecurrencePattern(Appointment master) {
 			this.master = master;
