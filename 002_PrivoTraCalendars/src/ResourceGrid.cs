@@ -174,9 +174,9 @@ namespace PrivoTra.Calendars
 				// once the accumulated widths reach the client width.
 				case ScrollEventType.LargeDecrement:
 					{
-						// With FirstColumn at 0, newCol is -1 and the indexer is read before any
-						// guard.
+						// With FirstColumn at 0, newCol is -1 and there is nothing to scroll back to.
 						int newCol = FirstColumn - 1;
+						if (newCol < 0) break;
 						int right = Columns[newCol].Width + 1;
 						while (newCol > 0)
 						{
