@@ -3265,7 +3265,7 @@ namespace PrivoTra.Calendars
         internal override void checkSelected()
         {
             if (SelectedDateBegin == DateTime.MinValue)
-                updateSelection(FirstDateTime, SelectedDateBegin + CellTimeSpan, SelectedResource, false, false);
+                updateSelection(FirstDateTime, FirstDateTime + CellTimeSpan, SelectedResource, false, false);
         }
 
         /// <summary>
