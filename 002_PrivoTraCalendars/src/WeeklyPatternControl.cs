@@ -46,8 +46,9 @@ namespace PrivoTra.Calendars
             IntervalEdit.Value = RecurrencePattern.Interval;
             // Each box mirrors one bit of the mask. Setting Checked raises CheckedChanged, which
             // calls Validate.
+            var daysMask = RecurrencePattern.DaysOfWeekMask;
             foreach (CheckBox check in weekChecks)
-                check.Checked = (RecurrencePattern.DaysOfWeekMask & CalendarTools.ToDaysOfWeek((DayOfWeek)check.Tag)) != 0;
+                check.Checked = (daysMask & CalendarTools.ToDaysOfWeek((DayOfWeek)check.Tag)) != 0;
         }
 
         private void ValidateControls(object sender, EventArgs e)
