@@ -68,6 +68,18 @@ namespace PrivoTra.Calendars
 				nom == NthOfMonth.SecondWeek || nom == NthOfMonth.ThirdWeek || nom == NthOfMonth.FourthWeek ||
 				nom == NthOfMonth.LastWeek;
 
+			// Year 1 is not a leap year, so February always gives 28 here. Example: month 2 → 1
+			// Mar − 1 day = 28, raised to 29; month 4 → 30. MonthOfYear must be 1–12 or this
+			// constructor throws.
+			DateTime dt = new DateTime(1, RecurrencePattern.MonthOfYear, 1);
+			dt = dt.AddMonths(1);
+			dt = dt.AddDays(-1);
+			int Max = dt.Day;
+			if (Max == 28)
+				Max = 29;
+
+			NthDayEdit.Maximum = LastNthDayEdit.Maximum = Max;
+
 			// WeekCombo index 0 stands for FirstWeek and is also used when a day rule is active.
 			// The index order must match WeekCombo_Validated.
 			switch (nom)
@@ -99,18 +111,6 @@ namespace PrivoTra.Calendars
 			
 			DaysOfWeekCombo.SelectedItem = RecurrencePattern.DaysOfWeekMask;
 			NthMonthCombo.SelectedItem = LastNthMonthCombo.SelectedItem = WeekMonthCombo.SelectedItem = RecurrencePattern.MonthOfYear;
-
-			// Year 1 is not a leap year, so February always gives 28 here. Example: month 2 → 1
-			// Mar − 1 day = 28, raised to 29; month 4 → 30. MonthOfYear must be 1–12 or this
-			// constructor throws.
-			DateTime dt = new DateTime(1, RecurrencePattern.MonthOfYear, 1);
-			dt = dt.AddMonths(1);
-			dt = dt.AddDays(-1);
-			int Max = dt.Day;
-			if (Max == 28)
-				Max = 29;
-
-			NthDayEdit.Maximum = LastNthDayEdit.Maximum = Max;
 		}
 
 		/// <summary>
@@ -129,8 +129,7 @@ namespace PrivoTra.Calendars
 		}
 
 		/// <summary>
-		/// Picking the week rule always starts at FirstWeek. WeekCombo_Validated then sets the
-		/// chosen week.
+		/// Picking the week rule takes the week shown in WeekCombo, through WeekCombo_Validated.
 		/// </summary>
 		void Radio_Validating(object sender, System.ComponentModel.CancelEventArgs e)
 		{
@@ -139,7 +138,10 @@ namespace PrivoTra.Calendars
 			else if (LastDayRadio.Checked)
 				RecurrencePattern.NthOfMonth = NthOfMonth.LastNthDay;
 			else if (WeekRadio.Checked)
-				RecurrencePattern.NthOfMonth = NthOfMonth.FirstWeek;
+			{
+				WeekCombo_Validated(WeekCombo, EventArgs.Empty);
+				return;
+			}
 
 			OnPatternChanged(EventArgs.Empty);
 		
