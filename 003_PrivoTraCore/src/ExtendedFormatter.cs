@@ -101,8 +101,9 @@ namespace PrivoTra.Core
 				case 9: return "IX";
 				case 19: return "XIX";
 				case 29: return "XXIX";
+				case 39: return "XXXIX";
 			}
-			// The table stops at VIII, so 9, 19 and 29 are handled above; for example, 14 becomes
+			// The table stops at VIII, so 9, 19, 29 and 39 are handled above; for example, 14 becomes
 			// "X" + "IV".
 			if ((1 <= n) && (n < 10)) return romans[n];
 			else if ((10 <= n) && (n < 20)) return "X" + romans[n - 10];
