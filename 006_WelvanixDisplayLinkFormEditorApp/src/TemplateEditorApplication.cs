@@ -82,9 +82,10 @@ namespace Welvanix.DisplayLink.FormEditorApplication
 				MessageBox.Show("DisplayLinkCore could not be initialized. Are you using the right build for this computer (32 or 64 bit)?");
 				Environment.Exit(-1);
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
-
+				MessageBox.Show("DisplayLinkCore could not be initialized: " + ex.Message);
+				Environment.Exit(-1);
 			}
 
 			// "!= true" treats a missing licensing service the same as an unlicensed one.
