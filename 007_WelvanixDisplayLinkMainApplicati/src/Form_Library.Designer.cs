@@ -447,7 +447,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                             }
                             catch (Exception)
                             {
-                                throw;
+                                MessageBox.Show(this, "File copy failed");
                             }
                         }
                     }
@@ -485,7 +485,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                         }
                         catch (Exception)
                         {
-                            throw;
+                            MessageBox.Show(this, "File move failed");
                         }
                     }
                     e.Handled = true;
@@ -500,12 +500,16 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                 DirectoryInfo folder = rowObject as DirectoryInfo;
                 if (folder.FullName != Path.Combine(folder.Parent.FullName, newValue as string))
                 {
+                    var parent = treeListView1.GetParent(folder);
                     treeListView1.RemoveObject(folder);
                     folder.MoveTo(Path.Combine(folder.Parent.FullName, newValue as string));
 
                     RefreshCache();
 
-                    treeListView1.AddObject(folder);
+                    if (parent == null)
+                        treeListView1.AddObject(folder);
+                    else
+                        treeListView1.RefreshObject(parent);
                 }
             }
             else if (rowObject is FileInfo)
@@ -829,6 +833,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
             }
             else
             {
+                lastSelectedObject = null;
                 ButtonEdit.Visible = false;
                 ButtonDelete.Enabled = false;
                 if (OnItemChanged != null)

@@ -98,6 +98,9 @@ namespace BrightIdeasSoftware
             _expanded.Remove(model);
         }
 
+        /// <summary>The model whose children hold this model, or null for a root.</summary>
+        public virtual object GetParent(object model) => _children.FirstOrDefault(pair => pair.Value.Contains(model)).Key;
+
         public bool CanExpand(object model) => CanExpandGetter != null && CanExpandGetter(model);
 
         public bool IsExpanded(object model) => _expanded.Contains(model);
