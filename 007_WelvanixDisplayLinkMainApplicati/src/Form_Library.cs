@@ -48,6 +48,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
             fsw = new FileSystemWatcher();
             
             fsw.Path = this.libRoot;
+            fsw.SynchronizingObject = this;
             fsw.IncludeSubdirectories = true;
             fsw.NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.LastWrite | NotifyFilters.CreationTime;
             fsw.Changed += new FileSystemEventHandler(LibraryPathOnChanged);
@@ -95,7 +96,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                         {
                             // Folders are tracked at any depth, but only folders directly under
                             // libRoot become tree roots.
-                            shadowLibraryFolders.Add(e.FullPath, di);
+                            shadowLibraryFolders[e.FullPath] = di;
                             if (di.Parent.FullName == libRoot)
                                 treeListView1.AddObject(di);
                         }
@@ -209,7 +210,15 @@ namespace Welvanix.DisplayLink.MainApplicationBase
 
         private void LibraryPathOnRenamed(object source, RenamedEventArgs e)
         {
-            bool isDir = (File.GetAttributes(e.FullPath) & FileAttributes.Directory) == FileAttributes.Directory;
+            bool isDir;
+            try
+            {
+                isDir = (File.GetAttributes(e.FullPath) & FileAttributes.Directory) == FileAttributes.Directory;
+            }
+            catch (IOException)
+            {
+                return;
+            }
 
             DirectoryInfo di = new DirectoryInfo(e.FullPath);
             DirectoryInfo existingFolder;
@@ -227,7 +236,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                     }
                 }
                 // The new folder path is registered even when the old path was not tracked.
-                shadowLibraryFolders.Add(e.FullPath, di);
+                shadowLibraryFolders[e.FullPath] = di;
             }
             else
             {
