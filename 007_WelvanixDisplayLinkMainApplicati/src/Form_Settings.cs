@@ -149,6 +149,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                     // "Display" under root "Serial" gives "Serial".
                     string RootNodeText = GetRootNodeText(e.Node);
                     this.ButtonSaveSettings.Enabled = false;
+                    this.ButtonSaveAndClose.Enabled = false;
                     this.ButtonRevertSettings.Enabled = false;
                     this.currentPanel = this.dlc.InputModules[RootNodeText].GetOptionPanel(e.Node.Tag as string);
 
