@@ -123,6 +123,7 @@ namespace Welvanix.DisplayLink.CentralCore {
                 pauseDisplayToolStripMenuItem.Text = @"Pause Background";
                 overlayClearToolStripMenuItem.Text = @"Clear Overlay";
                 overlayPauseToolStripMenuItem.Text = @"Pause Overlay";
+                clearAllToolStripMenuItem.Visible = true;
                 if (IsOverlay) {
                     clearDisplayToolStripMenuItem.Visible = false;
                     pauseDisplayToolStripMenuItem.Visible = false;
@@ -189,6 +190,7 @@ namespace Welvanix.DisplayLink.CentralCore {
             GDIGraphicsMethods.DeleteObject(GDIGraphicsMethods.SelectObject(g2, g4));
             GDIGraphicsMethods.DeleteDC(g2);
             g.ReleaseHdc(g1);
+            g.Dispose();
         }
 
         /// <summary>
@@ -203,6 +205,7 @@ namespace Welvanix.DisplayLink.CentralCore {
                 GDIGraphicsMethods.TernaryRasterOperations.SRCCOPY);
             newImage.ReleaseHdc(g);
             g2.ReleaseHdc(g3);
+            g2.Dispose();
         }
 
         internal void SetItemText(string itemText) {
