@@ -55,9 +55,10 @@ namespace Welvanix.DisplayLink.CentralCore
 
                 ImageAttributes attributes = new ImageAttributes();
 
-                attributes.SetColorMatrix(GetAlphaMatrix(percent), ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
-                // The new frame goes down first at percent opacity, then the old frame over it at
-                // 1 - percent. At 0.25 the new frame sits at 25% and the old at 75%.
+                attributes.SetColorMatrix(GetAlphaMatrix(1), ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
+                // The new frame goes down first at full opacity, then the old frame over it at
+                // 1 - percent, leaving the new frame showing at percent. At 0.25 the new frame
+                // sits at 25% and the old at 75%.
                 g.DrawImage(toImage, new Rectangle(new Point(), imageSize), 0, 0, imageSize.Width, imageSize.Height, GraphicsUnit.Pixel, attributes);
 
                 attributes.SetColorMatrix(GetAlphaMatrix(1 - percent), ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
