@@ -26,20 +26,23 @@ public class XmlConfigSettings : IConfigSettings
         if (!File.Exists(backupPath))
         {
             // With no shared file, restore from "_backup" first. Otherwise seed from the old data
-            // file if it parses. If parsing or copying fails, the old file is deleted.
+            // file if it parses. If parsing fails, the old file is deleted.
             if (!RestoreBackup(xmlFileName))
             {
+                bool parsed = false;
                 try
                 {
                     if (File.Exists(dataPath))
                     {
                         var doc = new XmlDocument();
                         doc.Load(dataPath);
+                        parsed = true;
                         File.Copy(dataPath, backupPath);
                     }
                 }
                 catch
                 {
+                    if (!parsed)
                     try
                     {
                         // Only not-found errors are swallowed; any other failure to delete escapes
