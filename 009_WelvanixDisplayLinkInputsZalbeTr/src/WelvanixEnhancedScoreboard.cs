@@ -41,7 +41,7 @@ namespace Welvanix.DisplayLink.Inputs.ZalbeTra {
         private bool inCommand;
         private SerialPort incPort;
         private bool inPacket;
-        private string judge1 = string.Empty;
+        private readonly string[] judge1 = { string.Empty, string.Empty, string.Empty, string.Empty };
         private EnhancedScoreboard[] scbd;
         private int _timerNumber;
         private bool waitingOnLength;
@@ -1109,7 +1109,7 @@ namespace Welvanix.DisplayLink.Inputs.ZalbeTra {
                                     // inner length and inner data. A mismatch drops the whole
                                     // inner packet without resetting any board.
                                     cs &= 0x7F;
-                                    if (cs == checkSum) {
+                                    if (cs == checkSum && poolNumber >= 0 && poolNumber < scbd.Length) {
                                         foreach (var remapByte in remapBytes) {
                                             ParseEnhancedByte(remapByte, poolNumber);
                                         }
@@ -1275,17 +1275,17 @@ namespace Welvanix.DisplayLink.Inputs.ZalbeTra {
                             // is up, and becoming non-blank means the scores are shown. Each event
                             // fires once per transition.
                             string firstJudgeTime = GetDigits(poolNumber, 1, 7, 2, -1, -1).Trim();
-                            if (firstJudgeTime == string.Empty && judge1 != string.Empty) {
+                            if (firstJudgeTime == string.Empty && judge1[poolNumber] != string.Empty) {
                                 NextDiver?.Invoke(this, new ScoreboardEventArgs(poolNumber));
                                 ShowingDiverPresentation[poolNumber] = true;
                                 ShowingDiverScores[poolNumber] = false;
                             }
-                            else if (firstJudgeTime != string.Empty && judge1 == string.Empty) {
+                            else if (firstJudgeTime != string.Empty && judge1[poolNumber] == string.Empty) {
                                 DiverScores?.Invoke(this, new ScoreboardEventArgs(poolNumber));
                                 ShowingDiverPresentation[poolNumber] = false;
                                 ShowingDiverScores[poolNumber] = true;
                             }
-                            judge1 = firstJudgeTime;
+                            judge1[poolNumber] = firstJudgeTime;
                         }
                         // Sport detection runs only after module 1 is complete, because every test
                         // it makes reads module 1.
