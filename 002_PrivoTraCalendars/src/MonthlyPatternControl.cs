@@ -121,8 +121,8 @@ namespace PrivoTra.Calendars
         }
 
         /// <summary>
-        /// Choosing the week option always starts at FirstWeek, and WeekCombo_Validated then sets
-        /// the ordinal. The event is never cancelled.
+        /// Choosing the week option takes the ordinal shown in WeekCombo, through
+        /// WeekCombo_Validated. The event is never cancelled.
         /// </summary>
         private void Radio_Validating(object sender, CancelEventArgs e)
         {
@@ -131,7 +131,10 @@ namespace PrivoTra.Calendars
             else if (LastDayRadio.Checked)
                 RecurrencePattern.NthOfMonth = NthOfMonth.LastNthDay;
             else if (WeekRadio.Checked)
-                RecurrencePattern.NthOfMonth = NthOfMonth.FirstWeek;
+            {
+                WeekCombo_Validated(WeekCombo, EventArgs.Empty);
+                return;
+            }
 
             OnPatternChanged(EventArgs.Empty);
         }
