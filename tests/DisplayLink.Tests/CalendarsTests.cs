@@ -249,6 +249,23 @@ namespace DisplayLink.Tests
 				Assert.Same(ex.Appointment, occ[1]);
 				Assert.Equal(RecurrenceState.Exception, occ[1].RecurrenceState);
 				Assert.Equal(ex.Appointment, cal.HitAppointmentTest(Center(Rect(cal, ex.Appointment))));
+
+				// two days on, only the last occurrence is left; an appointment that ends as the view begins is not listed
+				cal.Appointments.Add(new Appointment(Day.AddDays(1).AddHours(22), Day.AddDays(2), false, 0));
+				cal.FirstDate = Day.AddDays(2);
+				Assert.Equal(new[] { Day.AddDays(2) }, cal.AppointmentOccurrences.Select(o => o.Start.Date));
+			}
+			finally { Close(cal); }
+		}
+
+		[Fact]
+		public void DayStartAfterTheFirstHour_ShowsTheEndOfTheLogicalDay()
+		{
+			var cal = Daily();
+			try
+			{
+				cal.FirstHourOfDay = TimeSpan.FromHours(9);
+				Assert.Equal(TimeSpan.FromHours(9), TimeSpan.FromTicks((cal.FirstHour + cal.VisibleHours).Ticks % TimeSpan.TicksPerDay));
 			}
 			finally { Close(cal); }
 		}

@@ -356,6 +356,8 @@ namespace DisplayLink.Tests
                 var mixed = TransitionMixer.Mix(from, to, transition, direction, 0.5);
                 var vertical = direction == TransitionDirection.Up || direction == TransitionDirection.Down;
                 Assert.Equal(halves, vertical ? Kind(mixed, 20, 5) + "," + Kind(mixed, 20, 15) : Kind(mixed, 5, 10) + "," + Kind(mixed, 35, 10));
+                if (transition == Transition.Fade) // half way, the new frame shows at half strength
+                    Assert.InRange(mixed.GetPixel(20, 10).B, 120, 135);
             }
         }
 

@@ -118,6 +118,7 @@ namespace DisplayLink.Tests
             Assert.Equal("22nd 1st 3rd 11th", string.Format(ExtendedFormatter.InvariantCulture, "{0:dth} {1:dth} {2:dth} {3:dth}", new DateTime(2026, 1, 22), new DateTime(2026, 1, 1), new DateTime(2026, 1, 3), new DateTime(2026, 1, 11)));
             Assert.Equal(53, ExtendedFormatter.CalcWeekIsoNumber(new DateTime(2021, 1, 1)));
             Assert.Equal(1, ExtendedFormatter.CalcWeekIsoNumber(new DateTime(2024, 12, 30)));
+            Assert.Equal("XXXIX xxxix", string.Format(ExtendedFormatter.InvariantCulture, "{0:WR} {0:Wr}", new DateTime(2026, 9, 24)));
         }
 
         [Flags]

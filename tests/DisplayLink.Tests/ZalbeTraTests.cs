@@ -157,6 +157,13 @@ namespace DisplayLink.Tests
         }
 
         [Fact]
+        public void APacketForAPoolTheBoardLacksIsDropped()
+        {
+            Feed(new[] { Nested(4, Packet(0x8C, InputTestCore.Digits(1, " ").Concat(InputTestCore.Digits(3, " 9")).ToArray())), Packet(0x82, InputTestCore.Digits(0, " 2")) });
+            Assert.Equal("0", Item("SCBD_SW_EV"));
+        }
+
+        [Fact]
         public void ThroughTheCoreTheLicensedModuleAnswersWhatTheConsoleSent()
         {
             var core = InputTestCore.Get();
