@@ -936,15 +936,15 @@ namespace PrivoTra.CalendarDemo {
 			// none of the other three is.
 			get {
 				if (menuWeeklyCalendar.Checked) {
-					return (BaseCalendar)week;
+					return week;
 				}
 				else if (menuDailyCalendar.Checked) {
-					return (BaseCalendar)cal;
+					return cal;
 				}
 				else if (menuMonthlyCalendar.Checked) {
-					return (BaseCalendar)month;
+					return month;
 				}
-				return (BaseCalendar)resSched;
+				return resSched;
 			}
 		}
 

@@ -2814,8 +2814,8 @@ namespace PrivoTra.Calendars
 							brush.CenterPoint = new Point(rt.X + (rt.Width + deltaShadow) / 2, rt.Y + (rt.Height + deltaShadow) / 2);
 							// The focus shrinks by three shadow widths on each axis. Example:
 							// deltaShadow 4 and width 36 give 1 − 3·4/40 = 0.7.
-							brush.FocusScales = new PointF(1.0f - 3.0f * ((float)deltaShadow / (float)(rt.Width + deltaShadow)),
-								1.0f - 3.0f * ((float)deltaShadow / (float)(rt.Height + deltaShadow)));
+							brush.FocusScales = new PointF(1.0f - 3.0f * ((float)deltaShadow / (rt.Width + deltaShadow)),
+								1.0f - 3.0f * ((float)deltaShadow / (rt.Height + deltaShadow)));
 							using (PrepareGraphics pg = new PrepareGraphics(g))
 							{
 								g.FillPath(brush, gpath);

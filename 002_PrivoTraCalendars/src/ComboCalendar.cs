@@ -1869,7 +1869,7 @@ namespace PrivoTra.Calendars
         internal void resyncBusyCategory()
         {
             buttonBusy.DropDownItems.Clear();
-            IEnumerable<NamedColor> objs = busyStates.Count > 0 ? (IEnumerable<NamedColor>)BusyStates : new NamedColor[]{
+            IEnumerable<NamedColor> objs = busyStates.Count > 0 ? BusyStates : new NamedColor[]{
                 new NamedColor(Color.White, Properties.Resources.StrBusyFree),
                 new NamedColor(Color.PowderBlue, Properties.Resources.StrBusyTentative),
                 new NamedColor(Color.RoyalBlue, Properties.Resources.StrBusyBusy),

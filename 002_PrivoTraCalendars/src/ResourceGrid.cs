@@ -842,7 +842,7 @@ namespace PrivoTra.Calendars
 							break;
 						}
 
-						Resource res = (Resource)Resources.Visible[vis];
+						Resource res = Resources.Visible[vis];
 						bool sel = (res.Index == SelectedResource);
 
 						child.X = left;

@@ -1863,7 +1863,7 @@ namespace PrivoTra.Calendars
                     int h = 8;
                     if (dkLbl != null)
                     {
-                        g.DrawString(dkLbl, dateFont, textBrush, (float)x1, rt.Height - resHeaderHeight - 2);
+                        g.DrawString(dkLbl, dateFont, textBrush, x1, rt.Height - resHeaderHeight - 2);
                         h = resHeaderHeight;
                         if (dkLbl.Length > 0 && isHeaderRes(hr, dt))
                         {

@@ -29,7 +29,7 @@ namespace PrivoTra.Calendars
 		{
 			this.InitializeComponent();
 
-			Tag = (RecurrenceType) RecurrenceType.Yearly;
+			Tag = RecurrenceType.Yearly;
 
 			DaysOfWeekCombo.Items.AddRange(
 				new object[] {

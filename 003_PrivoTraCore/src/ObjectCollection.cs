@@ -185,7 +185,7 @@ namespace PrivoTra.Core
 		public IEnumerator<TValue> GetEnumerator()
 		{
 			// List<T>.Enumerator is boxed here; changing the list while enumerating throws.
-			return (IEnumerator<TValue>)InnerList.GetEnumerator();
+			return InnerList.GetEnumerator();
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()

@@ -85,7 +85,7 @@ namespace PrivoTra.Core
 		{
 			// Enumeration order follows the dictionary and is not guaranteed; changing the set
 			// while enumerating throws.
-			return (IEnumerator<TValue>)dictionary.Keys.GetEnumerator();
+			return dictionary.Keys.GetEnumerator();
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()

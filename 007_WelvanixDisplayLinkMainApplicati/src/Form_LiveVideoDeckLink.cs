@@ -101,10 +101,10 @@ namespace Welvanix.DisplayLink.MainApplicationBase
 			var input = _core.Config.GetValue("DeckLink", "Input0", 0);
 			// float.MinValue marks a property that was never stored. ActivateProcAmp tests for it
 			// and then takes the device's own value instead.
-			UserContrast = (float)_core.Config.GetValue("DeckLink", "Contrast0", (double)float.MinValue);
-			UserBrightness = (float)_core.Config.GetValue("DeckLink", "Brightness0", (double)float.MinValue);
-			UserHue = (float)_core.Config.GetValue("DeckLink", "Hue0", (double)float.MinValue);
-			UserSaturation = (float)_core.Config.GetValue("DeckLink", "Saturation0", (double)float.MinValue);
+			UserContrast = (float)_core.Config.GetValue("DeckLink", "Contrast0", float.MinValue);
+			UserBrightness = (float)_core.Config.GetValue("DeckLink", "Brightness0", float.MinValue);
+			UserHue = (float)_core.Config.GetValue("DeckLink", "Hue0", float.MinValue);
+			UserSaturation = (float)_core.Config.GetValue("DeckLink", "Saturation0", float.MinValue);
 
 			if (_core.ActiveGraphicsOutputs.Count > 0 && _core.ActiveGraphicsOutputs[0].GetDecklinkSupportsSdi())
 			{

@@ -72,7 +72,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                 // The value must fall within the spinner's range, 1 to the default NumericUpDown
                 // Maximum of 100, or the control throws. The ValueChanged it raises writes the
                 // same count back to seq.
-                NumericIterations.Value = (Decimal)seq.LoopIterations;
+                NumericIterations.Value = seq.LoopIterations;
                 TextBoxRunTime.Text = FormatDuration(seq.Runtime);
                 // Must stay last so it undoes the Save enabling done by the handlers above.
                 ButtonSave.Enabled = false;
@@ -365,7 +365,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
         /// </summary>
         private static String FormatDuration(TimeSpan ts)
         {
-            Double temp = ((Double)ts.Seconds) + ((Double)ts.Milliseconds) / 1000d;
+            Double temp = ts.Seconds + ts.Milliseconds / 1000d;
             if (ts >= new TimeSpan(0, 1, 0))
             {
                 return String.Format("{0}:{1:00.#}", ts.Minutes, temp);

@@ -908,7 +908,7 @@ namespace Welvanix.DisplayLink.CentralCore
             // Does nothing if NDI video is already on. The display is unpaused either way.
             if (_ndiVideo != null && displayMode != DisplayMode.LiveVideoNdi)
             {
-                _ndiVideo.SetVideoWindow(GraphicsOutput.GetHandle(), (IActiveDisplayPictureBox)ActiveDisplay.PictureBox1, GraphicsOutput.Width, GraphicsOutput.Height);
+                _ndiVideo.SetVideoWindow(GraphicsOutput.GetHandle(), ActiveDisplay.PictureBox1, GraphicsOutput.Width, GraphicsOutput.Height);
                 displayMode = DisplayMode.LiveVideoNdi;
                 ActiveDisplay.SetItemText("Live Video (NDI)");
                 _ndiVideo.StartVideo();
@@ -931,7 +931,7 @@ namespace Welvanix.DisplayLink.CentralCore
             if (_deckLinkControl != null)
             {
                 _deckLinkControl.SetInput(inputType);
-                _deckLinkControl.SetVideoWindow(GraphicsOutput.GetHandle(), (IActiveDisplayPictureBox)ActiveDisplay.PictureBox1, GraphicsOutput.Width, GraphicsOutput.Height);
+                _deckLinkControl.SetVideoWindow(GraphicsOutput.GetHandle(), ActiveDisplay.PictureBox1, GraphicsOutput.Width, GraphicsOutput.Height);
             }
 
             // The mode is set to DeckLink even when no card is present.
@@ -1073,13 +1073,13 @@ namespace Welvanix.DisplayLink.CentralCore
 
                 // Compares aspect ratios to decide which side fills the display. Equal ratios take
                 // the second branch, which then fills the display exactly.
-                if (((double)imgSize.Width / (double)imgSize.Height) > ((double)displaySize.Width / (double)displaySize.Height)) //If image is wider than the display
+                if (((double)imgSize.Width / imgSize.Height) > ((double)displaySize.Width / displaySize.Height)) //If image is wider than the display
                 {
                     // Here x holds the vertical offset and y the horizontal one; Point(y, x) puts
                     // them back in order. A 1920 x 1080 image on a 1280 x 1024 display becomes
                     // 1280 x 720, centred 152 pixels down.
                     width = displaySize.Width;
-                    height = (int)(imgSize.Height * ((float)displaySize.Width / (float)imgSize.Width));
+                    height = (int)(imgSize.Height * ((float)displaySize.Width / imgSize.Width));
                     y = 0;
                     switch (aligment)
                     {
@@ -1102,7 +1102,7 @@ namespace Welvanix.DisplayLink.CentralCore
                     // A 1024 x 1024 image on a 1920 x 1080 display becomes 1080 x 1080, centred
                     // (1920 - 1080) / 2 = 420 pixels from the left.
                     height = displaySize.Height;
-                    width = (int)(imgSize.Width * ((float)displaySize.Height / (float)imgSize.Height));
+                    width = (int)(imgSize.Width * ((float)displaySize.Height / imgSize.Height));
                     x = 0;
                     switch (aligment)
                     {
@@ -1892,7 +1892,7 @@ namespace Welvanix.DisplayLink.CentralCore
                                                 DsError.ThrowExceptionForHR(hr);
                                                 if (PreviewMedia)
                                                 {
-                                                    hr = _captureGraphBuilder.RenderStream(null, MediaType.Video, (object)infTee, null, Vmr);
+                                                    hr = _captureGraphBuilder.RenderStream(null, MediaType.Video, infTee, null, Vmr);
                                                     DsError.ThrowExceptionForHR(hr);
                                                 }
                                             }

@@ -182,7 +182,7 @@ namespace Welvanix.DisplayLink.Inputs.ZalbeTra {
         }
 
         public TemplateDataFormat? GetDataFormat(string code) {
-            return Items.TryGetValue(code, out var item) ? item.Format : (TemplateDataFormat?)null;
+            return Items.TryGetValue(code, out var item) ? item.Format : null;
         }
 
         /// <summary>
@@ -272,7 +272,7 @@ namespace Welvanix.DisplayLink.Inputs.ZalbeTra {
             }
 
             if (window == null || window.IsDisposed) {
-                window = winToShow == "Results" ? (DockContent)new Form_Results() : new Form_TeamScores();
+                window = winToShow == "Results" ? new Form_Results() : new Form_TeamScores();
                 _sportWindows[winToShow] = window;
             }
 

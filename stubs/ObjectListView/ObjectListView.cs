@@ -285,7 +285,7 @@ namespace BrightIdeasSoftware
                 return;
             _selectionChangePending = true;
             if (IsHandleCreated)
-                BeginInvoke((Action)RaiseSelectionChanged);
+                BeginInvoke(RaiseSelectionChanged);
             else
                 RaiseSelectionChanged();
         }

@@ -134,7 +134,7 @@ namespace BrightIdeasSoftware
             _depth.TryGetValue(item.RowObject, out int depth);
             int glyphEnd = item.GetBounds(ItemBoundsPortion.Label).Left + TextRenderer.MeasureText(new string(' ', 4 * depth) + "\u25B8 ", Font).Width;
             if (e.X < glyphEnd)
-                BeginInvoke((Action)(() => ToggleExpansion(item.RowObject)));
+                BeginInvoke(() => ToggleExpansion(item.RowObject));
         }
 
         protected override void OnKeyDown(KeyEventArgs e)

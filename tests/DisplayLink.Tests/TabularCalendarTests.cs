@@ -30,7 +30,7 @@ namespace DisplayLink.Tests
 
         static TabularCalendar Create(bool monthly, int resources)
         {
-            TabularCalendar cal = monthly ? (TabularCalendar)new TestMonthly() : new TestWeekly();
+            TabularCalendar cal = monthly ? new TestMonthly() : new TestWeekly();
             cal.Size = new Size(900, 800);
             for (int i = 0; i < resources; i++)
                 cal.Resources.Add(new Resource("R" + i));

@@ -178,7 +178,7 @@ namespace DisplayLink.Tests
             try
             {
                 Assert.Equal(new[] { "Swimming", "7", "4", "1:02.45" }, new[] { "SCBD_SW_HIDDEN_SPORT", "SCBD_SW_EV", "SCBD_SW_HT", "SCBD_SW_HIDDEN_TM" }
-                    .Select(c => core.GetDataItemFromClass("WELVANIX Aquatic Sports", c, 1, c.EndsWith("TM") ? 1 : (int?)null, 0)));
+                    .Select(c => core.GetDataItemFromClass("WELVANIX Aquatic Sports", c, 1, c.EndsWith("TM") ? 1 : null, 0)));
             }
             finally
             {
