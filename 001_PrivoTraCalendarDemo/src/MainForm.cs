@@ -61,12 +61,11 @@ namespace PrivoTra.CalendarDemo {
 		private ToolStripStatusLabel statusClicks;
 
 		/// <summary>
-		/// Event counters shown in the status bar. i1 counts RequestAppointments, i2
-		/// SelectionChanged, and i3 first hour or date changes.
+		/// Event counters shown in the status bar.
 		/// </summary>
-		int i1 = 0;
-		int i2 = 0;
-		int i3 = 0;
+		int requestAppointmentsCount = 0;
+		int selectedDateChangedCount = 0;
+		int firstHourChangedCount = 0;
 
 		PrintInformation printInfo;
 
@@ -949,15 +948,15 @@ namespace PrivoTra.CalendarDemo {
 		}
 
 		private void cal_SelectedDateChanged(object sender, PrivoTra.Calendars.AppointmentEventArgs e) {
-			statusSelectedDate.Text = "SelectedDateChanged: " + (++i2);
+			statusSelectedDate.Text = "SelectedDateChanged: " + (++selectedDateChangedCount);
 		}
 
 		private void cal_FirstHourChanged(object sender, System.EventArgs e) {
-			statusFirstHour.Text = "FirstHourChanged: " + (++i3);
+			statusFirstHour.Text = "FirstHourChanged: " + (++firstHourChangedCount);
 		}
 
 		private void cal_RequestAppointments(object sender, PrivoTra.Calendars.RequestAppointmentsEventArgs e) {
-			statusRequest.Text = "RequestAppointments: " + (++i1);
+			statusRequest.Text = "RequestAppointments: " + (++requestAppointmentsCount);
 		}
 
 		private void cal_PaintAppointment(object sender, PrivoTra.Calendars.PaintAppointmentEventArgs args) {

@@ -175,21 +175,21 @@ namespace Welvanix.DisplayLink.CentralCore {
         /// </summary>
         internal void SetImage(Bitmap bitmap) {
             var g = Graphics.FromHwnd(PictureBox1.Handle);
-            var g1 = g.GetHdc();
-            GDIGraphicsMethods.SetStretchBltMode(g1, GDIGraphicsMethods.StretchMode.STRETCH_HALFTONE);
-            var g2 = GDIGraphicsMethods.CreateCompatibleDC(g1);
+            var windowDC = g.GetHdc();
+            GDIGraphicsMethods.SetStretchBltMode(windowDC, GDIGraphicsMethods.StretchMode.STRETCH_HALFTONE);
+            var memoryDC = GDIGraphicsMethods.CreateCompatibleDC(windowDC);
             // GetHbitmap makes a new GDI bitmap on every call. It is freed below; otherwise each
             // frame would leak a handle.
-            var g3 = bitmap.GetHbitmap();
-            var g4 = GDIGraphicsMethods.SelectObject(g2, g3);
-            GDIGraphicsMethods.StretchBlt(g1, 0, 0, PictureBox1.Width, PictureBox1.Height, g2, 0, 0, bitmap.Width,
+            var hBitmap = bitmap.GetHbitmap();
+            var oldObject = GDIGraphicsMethods.SelectObject(memoryDC, hBitmap);
+            GDIGraphicsMethods.StretchBlt(windowDC, 0, 0, PictureBox1.Width, PictureBox1.Height, memoryDC, 0, 0, bitmap.Width,
                 bitmap.Height, GDIGraphicsMethods.TernaryRasterOperations.SRCCOPY);
-            GDIGraphicsMethods.DeleteObject(g3);
-            // Selecting g4 back hands out g3, and deleting that returned handle frees the bitmap
-            // from this call.
-            GDIGraphicsMethods.DeleteObject(GDIGraphicsMethods.SelectObject(g2, g4));
-            GDIGraphicsMethods.DeleteDC(g2);
-            g.ReleaseHdc(g1);
+            GDIGraphicsMethods.DeleteObject(hBitmap);
+            // Selecting oldObject back hands out hBitmap, and deleting that returned handle frees
+            // the bitmap from this call.
+            GDIGraphicsMethods.DeleteObject(GDIGraphicsMethods.SelectObject(memoryDC, oldObject));
+            GDIGraphicsMethods.DeleteDC(memoryDC);
+            g.ReleaseHdc(windowDC);
             g.Dispose();
         }
 
@@ -198,14 +198,14 @@ namespace Welvanix.DisplayLink.CentralCore {
         /// of newImage; only its DC is released here.
         /// </summary>
         internal void SetImage(Graphics newImage) {
-            var g = newImage.GetHdc();
-            var g2 = Graphics.FromHwnd(PictureBox1.Handle);
-            var g3 = g2.GetHdc();
-            GDIGraphicsMethods.StretchBlt(g3, 0, 0, PictureBox1.Width, PictureBox1.Height, g, 0, 0, userWidth, userHeight,
+            var sourceDC = newImage.GetHdc();
+            var window = Graphics.FromHwnd(PictureBox1.Handle);
+            var windowDC = window.GetHdc();
+            GDIGraphicsMethods.StretchBlt(windowDC, 0, 0, PictureBox1.Width, PictureBox1.Height, sourceDC, 0, 0, userWidth, userHeight,
                 GDIGraphicsMethods.TernaryRasterOperations.SRCCOPY);
-            newImage.ReleaseHdc(g);
-            g2.ReleaseHdc(g3);
-            g2.Dispose();
+            newImage.ReleaseHdc(sourceDC);
+            window.ReleaseHdc(windowDC);
+            window.Dispose();
         }
 
         internal void SetItemText(string itemText) {
