@@ -1,7 +1,7 @@
 // Stand-in for Visual Studio's automation object, the DTE that the ProgId "VisualStudio.DTE.7.1"
-// names. This machine has no Visual Studio: the toolbox installer (004) creates this class through
-// Interaction.CreateObject, which under Mono looks for a class with that ProgId in the assemblies
-// beside the program. It offers only the toolbox window; the toolbox keeps its tabs and items in a
+// names. This machine has no Visual Studio: the toolbox installer (PrivoTra.Install) creates this
+// class through Interaction.CreateObject, which under Mono looks for a class with that ProgId in the
+// assemblies beside the program. It offers only the toolbox window; the toolbox keeps its tabs and items in a
 // small file in the user's folder (see ToolBox.cs). Members the installer never calls throw
 // NotSupportedException.
 using System;

@@ -23,7 +23,7 @@ namespace DisplayLink.Tests
     {
         static readonly string BinFolder = Path.GetDirectoryName(new Uri(typeof(MainAppSequenceTests).Assembly.CodeBase).LocalPath);
         static readonly string AppFolder = Path.GetFullPath(Path.Combine(BinFolder, "..", "..", "..", "..", "..",
-            "016_WelvanixDisplayLinkMainApplication", "bin", new DirectoryInfo(BinFolder).Parent.Name, "net48"));
+            "Welvanix.DisplayLink.MainApplication", "bin", new DirectoryInfo(BinFolder).Parent.Name, "net48"));
 
         static string NewDataFolder()
         {

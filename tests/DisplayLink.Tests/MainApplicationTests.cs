@@ -22,7 +22,7 @@ namespace DisplayLink.Tests
     }
 
     /// <summary>
-    /// The main application (016) as its start program runs it, with the refusing licence stand-in:
+    /// The main application as its start program runs it, with the refusing licence stand-in:
     /// each run is a start of the program in an application domain of its own (the core is one per
     /// domain) with its data in a fresh folder, worked through by a Driver as a user would.
     /// </summary>
