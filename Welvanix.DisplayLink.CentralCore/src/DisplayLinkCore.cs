@@ -703,8 +703,6 @@ namespace Welvanix.DisplayLink.CentralCore
             {
                 ActiveQuickMessages.Add(new QuickMessage(i + 1));
             }
-            ActiveQuickMessages[1].MessageText = "asdfasdf";
-            ActiveQuickMessages[0].MessageText = "1234567890";
         }
         /// <summary>
         /// The position is stored before the event is raised, so handlers can read it back through

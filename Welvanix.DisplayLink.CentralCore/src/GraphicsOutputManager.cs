@@ -100,6 +100,9 @@ namespace Welvanix.DisplayLink.CentralCore
 
         private Bitmap currentGraphic;
 
+        // Held while a thread draws the current graphic or a clear disposes it.
+        private readonly object graphicLock = new object();
+
         private string currentGraphicFileName;
 
         private Bitmap currentOverlayFullGraphic;
@@ -499,23 +502,28 @@ namespace Welvanix.DisplayLink.CentralCore
         /// </summary>
         public void ClearDisplay(object sender, EventArgs e)
         {
-            // Pauses first so the render thread does not draw while sources are stopped and
-            // bitmaps disposed. Setting Clearing and unpausing then lets the render thread blank
-            // the output on the next tick.
+            // Pausing stops new ticks; a frame the render thread is drawing finishes before the
+            // lock lets the graphic be disposed, and a frame after it finds no graphic. Setting
+            // Clearing and unpausing then lets the render thread blank the output on the next
+            // tick.
             DisplayPaused = true;
             StopAnimation();
             StopLiveVideo();
             StopLiveVideoDeckLink();
             StopLiveVideoNdi();
 
-            if (currentGraphic != null)
+            lock (graphicLock)
             {
-                currentGraphic.Dispose();
-            }
+                if (currentGraphic != null)
+                {
+                    currentGraphic.Dispose();
+                    currentGraphic = null;
+                }
 
-            if (currentFullGraphic != null)
-            {
-                currentFullGraphic.Dispose();
+                if (currentFullGraphic != null)
+                {
+                    currentFullGraphic.Dispose();
+                }
             }
 
             inTransition = false;
@@ -535,9 +543,13 @@ namespace Welvanix.DisplayLink.CentralCore
             // The overlay thread does the actual blanking on its next tick once Clearing is set
             // and the overlay is unpaused.
             OverlayDisplayPaused = true;
-            if (currentOverlayFullGraphic != null)
+            lock (graphicLock)
             {
-                currentOverlayFullGraphic.Dispose();
+                if (currentOverlayFullGraphic != null)
+                {
+                    currentOverlayFullGraphic.Dispose();
+                    currentOverlayFullGraphic = null;
+                }
             }
 
             overlayDisplayMode = DisplayMode.Clearing;
@@ -752,7 +764,6 @@ namespace Welvanix.DisplayLink.CentralCore
         {
             SetCurrentOverlayTemplateInternal(tplFileName);
             OverlayActiveDisplay.SetItemText(string.Format("Template: {0}", Path.GetFileName(tplFileName)));
-            inTransition = false;
         }
 
         /// <summary>
@@ -1150,18 +1161,23 @@ namespace Welvanix.DisplayLink.CentralCore
             StopLiveVideoDeckLink();
             StopLiveVideoNdi();
 
-            if (currentGraphic != null)
+            lock (graphicLock)
             {
-                currentGraphic.Dispose();
-            }
+                if (currentGraphic != null)
+                {
+                    currentGraphic.Dispose();
+                    currentGraphic = null;
+                }
 
-            if (currentFullGraphic != null)
-            {
-                currentFullGraphic.Dispose();
-            }
+                if (currentFullGraphic != null)
+                {
+                    currentFullGraphic.Dispose();
+                }
 
-            if (currentOverlayFullGraphic != null)
-                currentOverlayFullGraphic.Dispose();
+                if (currentOverlayFullGraphic != null)
+                    currentOverlayFullGraphic.Dispose();
+                currentOverlayFullGraphic = null;
+            }
 
             currentSequence = null;
             inTransition = false;
@@ -1187,10 +1203,9 @@ namespace Welvanix.DisplayLink.CentralCore
 
         private void OverlayRenderProc()
         {
-            // Before its own loop, the overlay thread waits once on the main display handle, not
-            // the overlay one. Each signal of that auto-reset handle releases only one waiting
-            // thread.
-            displayEventWaitHandle.WaitOne();
+            // Waits for one overlay-timer signal before entering the loop, as the render thread
+            // does on its own handle, so nothing draws until the overlay is first unpaused.
+            overlayDisplayEventWaitHandle.WaitOne();
             Stopwatch d = new Stopwatch();
 
             while (overlayRenderingActive)
@@ -1226,7 +1241,14 @@ namespace Welvanix.DisplayLink.CentralCore
                                 }
                                 catch (Exception)
                                 {
-                                    currentVideoFileName = null;
+                                    // As on the main display, a template that fails to load is
+                                    // replaced by missing.jpg, which also switches the mode to
+                                    // Graphic.
+                                    currentOverlayTemplate = null;
+                                    SetCurrentGraphicOverlayInternal("missing.jpg",
+                                                                     ImageDisplayMode.Zoom,
+                                                                     ImageAlignment.Center, Point.Empty,
+                                                                     1.0f, Color.Black, 1.0f);
                                 }
                             }
                             if (currentOverlayTemplate != null)
@@ -1250,11 +1272,17 @@ namespace Welvanix.DisplayLink.CentralCore
                         }
                         break;
                     case DisplayMode.Graphic:
-                        if (GraphicsOutput != null)
+                        lock (graphicLock)
                         {
-                            ((IGraphicsOutputWithOverlay)GraphicsOutput).DisplayOverlayBitmap(currentOverlayFullGraphic, overlayRedNormValue);
+                            // A clear on another thread may have taken the graphic meanwhile.
+                            if (currentOverlayFullGraphic == null)
+                                break;
+                            if (GraphicsOutput != null)
+                            {
+                                ((IGraphicsOutputWithOverlay)GraphicsOutput).DisplayOverlayBitmap(currentOverlayFullGraphic, overlayRedNormValue);
+                            }
+                            OverlayActiveDisplay.SetImage(currentOverlayFullGraphic);
                         }
-                        OverlayActiveDisplay.SetImage(currentOverlayFullGraphic);
 
                         break;
                 }
@@ -1643,19 +1671,22 @@ namespace Welvanix.DisplayLink.CentralCore
                             }
                             break;
                         case DisplayMode.Graphic:
-                            if (GraphicsOutput != null && currentGraphic != null)
+                            lock (graphicLock)
                             {
-                                GraphicsOutput.DisplayBitmap(currentGraphic, redNormValue);
-                            }
-                            if (currentGraphic != null)
-                            {
-                                ActiveDisplay.SetImage(currentGraphic);
-                                // fromImage shares currentGraphic here rather than copying it.
-                                fromImage = currentGraphic;
-                            }
-                            else
-                            {
-                                fromImage = blackImage.Clone() as Bitmap;
+                                if (GraphicsOutput != null && currentGraphic != null)
+                                {
+                                    GraphicsOutput.DisplayBitmap(currentGraphic, redNormValue);
+                                }
+                                if (currentGraphic != null)
+                                {
+                                    ActiveDisplay.SetImage(currentGraphic);
+                                    // fromImage shares currentGraphic here rather than copying it.
+                                    fromImage = currentGraphic;
+                                }
+                                else
+                                {
+                                    fromImage = blackImage.Clone() as Bitmap;
+                                }
                             }
                             break;
                         case DisplayMode.Animation:
@@ -1675,10 +1706,15 @@ namespace Welvanix.DisplayLink.CentralCore
                             }
                             else if (VideoResize)
                             {
-                                // The preview renderer follows the PictureBox size. It is Wc2 when
-                                // the output is windowless and Wc when the output uses the custom
-                                // allocator.
-                                if (allocator == null)
+                                // The preview follows the PictureBox size. It is the graph's video
+                                // window on the sample-grabber path, Wc2 when the output is
+                                // windowless and Wc when the output uses the custom allocator.
+                                if (useSampleGrabber)
+                                {
+                                    Rectangle ownerRectangle = ActiveDisplay.PictureBox1.ClientRectangle;
+                                    videoWindow.SetWindowPosition(0, 0, ownerRectangle.Right, ownerRectangle.Bottom);
+                                }
+                                else if (allocator == null)
                                 {
                                     Wc2.SetVideoPosition(null, DsRect.FromRectangle(ActiveDisplay.PictureBox1.ClientRectangle));
                                 }
@@ -1705,246 +1741,262 @@ namespace Welvanix.DisplayLink.CentralCore
                                     if (filterGraph == null)
                                     {
                                         int hr;
-                                        // While this is set, StopAnimation returns at once, so a
-                                        // stop request from another thread cannot release the
-                                        // graph part-way through construction.
-                                        startingAnimation = true;
-                                        filterGraph = (IFilterGraph2)new FilterGraph();
-                                        mediaEvt = filterGraph as IMediaEventEx;
-                                        mediaSeek = filterGraph as IMediaSeeking;
-                                        mediaCtrl = filterGraph as IMediaControl;
                                         try
                                         {
-                                            // An output that cannot supply a VMR-9 surface
-                                            // allocator throws COMException, which selects the
-                                            // sample-grabber path.
-                                            allocator = (IVMRSurfaceAllocator9)GraphicsOutput.GetAllocator();
-                                            useSampleGrabber = false;
-                                        }
-                                        catch (COMException)
-                                        {
-                                            useSampleGrabber = true;
-                                        }
-
-                                        if (useSampleGrabber)
-                                        {
-                                            RenderInterval = 32;
-                                            // The grabber buffers each decoded frame as RGB32 so
-                                            // the render loop can copy it to the output. The
-                                            // graph's own video window is parented to the preview
-                                            // PictureBox.
-                                            sampleGrabber = (ISampleGrabber)new SampleGrabber();
-                                            hr = filterGraph.AddFilter((IBaseFilter)sampleGrabber, "sampleGrabber");
-                                            AMMediaType mediaType = new AMMediaType();
-                                            mediaType.majorType = MediaType.Video;
-                                            mediaType.subType = MediaSubType.RGB32;
-                                            mediaType.formatType = FormatType.VideoInfo;
-                                            sampleGrabber.SetMediaType(mediaType);
-                                            DsUtils.FreeAMMediaType(mediaType);
-                                            sampleGrabber.SetOneShot(false);
-                                            sampleGrabber.SetBufferSamples(true);
-                                            hr = filterGraph.RenderFile(currentVideoFileName, null);
-                                            // -1 marks the frame layout as unknown. It is read
-                                            // from the connected media type on the first copy
-                                            // below.
-                                            sizeOfImageData = -1;
-                                            videoWindow = filterGraph as IVideoWindow;
-                                            Control control = ActiveDisplay.PictureBox1;
-                                            hr = videoWindow.put_Owner(control.Handle);
-                                            DsError.ThrowExceptionForHR(hr);
-                                            hr = videoWindow.put_WindowStyle(WindowStyle.Child | WindowStyle.ClipSiblings | WindowStyle.ClipChildren);
-                                            DsError.ThrowExceptionForHR(hr);
-                                            hr = videoWindow.put_Visible(OABool.True);
-                                            DsError.ThrowExceptionForHR(hr);
-                                            Rectangle ownerRectangle = control.ClientRectangle;
-                                            hr = videoWindow.SetWindowPosition(0, 0, ownerRectangle.Right,
-                                                                               ownerRectangle.Bottom);
-                                            DsError.ThrowExceptionForHR(hr);
-                                        }
-                                        else
-                                        {
-                                            // Vmr and Vmr2 split the output and the preview
-                                            // between them, and the tee filter feeds the second of
-                                            // the two.
-                                            _captureGraphBuilder = new CaptureGraphBuilder2() as ICaptureGraphBuilder2;
-                                            _captureGraphBuilder.SetFiltergraph(filterGraph);
-                                            Vmr = new VideoMixingRenderer9() as IBaseFilter;
-                                            Vmr2 = new VideoMixingRenderer9() as IBaseFilter;
-                                            infTee = new InfTee() as IBaseFilter;
-                                            hr = filterGraph.AddSourceFilter(currentVideoFileName, "Source",
-                                                                             out srcFilter);
-                                            DsError.ThrowExceptionForHR(hr);
-                                            hr = filterGraph.AddFilter(infTee, "Tee");
-                                            DsError.ThrowExceptionForHR(hr);
-                                            hr = filterGraph.AddFilter(Vmr, "Video1");
-                                            DsError.ThrowExceptionForHR(hr);
-                                            hr = filterGraph.AddFilter(Vmr2, "Video2");
-                                            DsError.ThrowExceptionForHR(hr);
+                                            // While this is set, StopAnimation returns at once, so a
+                                            // stop request from another thread cannot release the
+                                            // graph part-way through construction.
+                                            startingAnimation = true;
+                                            filterGraph = (IFilterGraph2)new FilterGraph();
+                                            mediaEvt = filterGraph as IMediaEventEx;
+                                            mediaSeek = filterGraph as IMediaSeeking;
+                                            mediaCtrl = filterGraph as IMediaControl;
                                             try
                                             {
-                                                // An IBasicAudio volume of 0 is full volume; the
-                                                // scale runs from -10000 up to 0 in hundredths of a
-                                                // decibel. If creating the renderer throws, the
-                                                // graph is built without sound.
-                                                soundRenderer = new DSoundRender() as IBaseFilter;
-                                                ((IBasicAudio) soundRenderer).put_Volume(0);
-                                            }
-                                            catch
-                                            {
-                                            }
-                                            if (soundRenderer != null)
-                                            {
-                                                hr = filterGraph.AddFilter(soundRenderer, "audio");
-                                                DsError.ThrowExceptionForHR(hr);
-                                            }
-
-                                            Config = (IVMRFilterConfig9) Vmr;
-                                            hr = Config.SetRenderingMode(VMR9Mode.Windowless);
-                                            DsError.ThrowExceptionForHR(hr);
-
-                                            // Without a custom allocator, Vmr draws into the
-                                            // output window and Vmr2 into the preview PictureBox.
-                                            // Both are letterboxed to the output size.
-                                            if (allocator == null)
-                                            {
-                                                Wc = (IVMRWindowlessControl9) Vmr;
-                                                IntPtr winHandle = GraphicsOutput.GetHandle();
-                                                hr = Wc.SetVideoClippingWindow(winHandle);
-                                                DsError.ThrowExceptionForHR(hr);
-                                                hr =
-                                                    Wc.SetVideoPosition(null,
-                                                                        new DsRect(0, 0, GraphicsOutput.Width,
-                                                                                   GraphicsOutput.Height));
-                                                DsError.ThrowExceptionForHR(hr);
-                                                hr = Wc.SetAspectRatioMode(VMR9AspectRatioMode.LetterBox);
-                                                DsError.ThrowExceptionForHR(hr);
-
-                                                Config2 = (IVMRFilterConfig9)Vmr2;
-                                                hr = Config2.SetRenderingMode(VMR9Mode.Windowless);
-                                                DsError.ThrowExceptionForHR(hr);
-                                                winHandle = GraphicsOutput.GetHandle();
-                                                Wc2 = (IVMRWindowlessControl9) Vmr2;
-                                                hr = Wc2.SetVideoClippingWindow(ActiveDisplay.PictureBox1.Handle);
-                                                DsError.ThrowExceptionForHR(hr);
-                                                hr =
-                                                    Wc2.SetVideoPosition(null,
-                                                                        new DsRect(0, 0, GraphicsOutput.Width,
-                                                                                   GraphicsOutput.Height));
-                                                DsError.ThrowExceptionForHR(hr);
-                                                hr = Wc2.SetAspectRatioMode(VMR9AspectRatioMode.LetterBox);
-                                                DsError.ThrowExceptionForHR(hr);
-
-                                                // The unrestricted RenderStream is tried first. Any
-                                                // result other than S_OK, a success code included,
-                                                // triggers a retry limited to video pins.
-                                                hr = _captureGraphBuilder.RenderStream(null, null, srcFilter, null, Vmr);
-                                                if (hr != 0)
-                                                {
-                                                    hr = _captureGraphBuilder.RenderStream(null, MediaType.Video, srcFilter,
-                                                                                       null, Vmr);
-                                                }
-                                                DsError.ThrowExceptionForHR(hr);
-                                                // The preview branch is only connected when
-                                                // PreviewMedia is on, so toggling it takes effect
-                                                // with the next video.
-                                                if (PreviewMedia)
-                                                {
-                                                    hr = _captureGraphBuilder.RenderStream(null, MediaType.Video, infTee, null, Vmr2);
-                                                    DsError.ThrowExceptionForHR(hr);
-                                                }
-                                            }
-                                            else
-                                            {
-                                                // With the custom allocator the roles swap. Vmr
-                                                // shows the preview in the PictureBox, and Vmr2,
-                                                // renderless with two streams, feeds the output
-                                                // through the allocator.
-                                                Wc = (IVMRWindowlessControl9) Vmr;
-                                                hr = Wc.SetVideoClippingWindow(ActiveDisplay.PictureBox1.Handle);
-                                                DsError.ThrowExceptionForHR(hr);
-                                                hr = Wc.SetVideoPosition(null,
-                                                                         DsRect.FromRectangle(
-                                                                                              ActiveDisplay.PictureBox1.ClientRectangle));
-                                                DsError.ThrowExceptionForHR(hr);
-                                                hr = Wc.SetAspectRatioMode(VMR9AspectRatioMode.LetterBox);
-                                                DsError.ThrowExceptionForHR(hr);
-
-                                                Config2 = (IVMRFilterConfig9) Vmr2;
-                                                hr = Config2.SetRenderingMode(VMR9Mode.Renderless);
-                                                DsError.ThrowExceptionForHR(hr);
-                                                hr = Config2.SetNumberOfStreams(2);
-                                                DsError.ThrowExceptionForHR(hr);
-                                                IVMRSurfaceAllocatorNotify9 notify = (IVMRSurfaceAllocatorNotify9) Vmr2;
-                                                IntPtr devicePtr = new IntPtr(-1394823972);
-                                                // The allocator and the renderer are registered with
-                                                // each other in both directions before any stream is
-                                                // connected.
-                                                hr = notify.AdviseSurfaceAllocator(devicePtr, allocator);
-                                                DsError.ThrowExceptionForHR(hr);
-                                                hr = allocator.AdviseNotify(notify);
-                                                DsError.ThrowExceptionForHR(hr);
-                                                hr = _captureGraphBuilder.RenderStream(null, null, srcFilter, null, Vmr2);
-                                                if (hr != 0)
-                                                {
-                                                    hr = _captureGraphBuilder.RenderStream(null, MediaType.Video, srcFilter,
-                                                                                            null, Vmr2);
-                                                }
-                                                DsError.ThrowExceptionForHR(hr);
-                                                if (PreviewMedia)
-                                                {
-                                                    hr = _captureGraphBuilder.RenderStream(null, MediaType.Video, infTee, null, Vmr);
-                                                    DsError.ThrowExceptionForHR(hr);
-                                                }
-                                            }
-                                        }
-                                        // Audio is optional. A file whose sound will not connect
-                                        // still plays, silently.
-                                        if (soundRenderer != null)
-                                        {
-                                            try
-                                            {
-                                                hr = _captureGraphBuilder.RenderStream(null, MediaType.Audio, srcFilter,
-                                                                                       null, soundRenderer);
-                                                DsError.ThrowExceptionForHR(hr);
+                                                // An output that cannot supply a VMR-9 surface
+                                                // allocator throws COMException, which selects the
+                                                // sample-grabber path.
+                                                allocator = (IVMRSurfaceAllocator9)GraphicsOutput.GetAllocator();
+                                                useSampleGrabber = false;
                                             }
                                             catch (COMException)
                                             {
+                                                useSampleGrabber = true;
+                                            }
+
+                                            if (useSampleGrabber)
+                                            {
+                                                RenderInterval = 32;
+                                                // The grabber buffers each decoded frame as RGB32 so
+                                                // the render loop can copy it to the output. The
+                                                // graph's own video window is parented to the preview
+                                                // PictureBox.
+                                                sampleGrabber = (ISampleGrabber)new SampleGrabber();
+                                                hr = filterGraph.AddFilter((IBaseFilter)sampleGrabber, "sampleGrabber");
+                                                AMMediaType mediaType = new AMMediaType();
+                                                mediaType.majorType = MediaType.Video;
+                                                mediaType.subType = MediaSubType.RGB32;
+                                                mediaType.formatType = FormatType.VideoInfo;
+                                                sampleGrabber.SetMediaType(mediaType);
+                                                DsUtils.FreeAMMediaType(mediaType);
+                                                sampleGrabber.SetOneShot(false);
+                                                sampleGrabber.SetBufferSamples(true);
+                                                hr = filterGraph.RenderFile(currentVideoFileName, null);
+                                                DsError.ThrowExceptionForHR(hr);
+                                                // -1 marks the frame layout as unknown. It is read
+                                                // from the connected media type on the first copy
+                                                // below.
+                                                sizeOfImageData = -1;
+                                                videoWindow = filterGraph as IVideoWindow;
+                                                Control control = ActiveDisplay.PictureBox1;
+                                                hr = videoWindow.put_Owner(control.Handle);
+                                                DsError.ThrowExceptionForHR(hr);
+                                                hr = videoWindow.put_WindowStyle(WindowStyle.Child | WindowStyle.ClipSiblings | WindowStyle.ClipChildren);
+                                                DsError.ThrowExceptionForHR(hr);
+                                                hr = videoWindow.put_Visible(OABool.True);
+                                                DsError.ThrowExceptionForHR(hr);
+                                                Rectangle ownerRectangle = control.ClientRectangle;
+                                                hr = videoWindow.SetWindowPosition(0, 0, ownerRectangle.Right,
+                                                                                   ownerRectangle.Bottom);
+                                                DsError.ThrowExceptionForHR(hr);
+                                            }
+                                            else
+                                            {
+                                                // Vmr and Vmr2 split the output and the preview
+                                                // between them, and the tee filter feeds the second of
+                                                // the two.
+                                                _captureGraphBuilder = new CaptureGraphBuilder2() as ICaptureGraphBuilder2;
+                                                _captureGraphBuilder.SetFiltergraph(filterGraph);
+                                                Vmr = new VideoMixingRenderer9() as IBaseFilter;
+                                                Vmr2 = new VideoMixingRenderer9() as IBaseFilter;
+                                                infTee = new InfTee() as IBaseFilter;
+                                                hr = filterGraph.AddSourceFilter(currentVideoFileName, "Source",
+                                                                                 out srcFilter);
+                                                DsError.ThrowExceptionForHR(hr);
+                                                hr = filterGraph.AddFilter(infTee, "Tee");
+                                                DsError.ThrowExceptionForHR(hr);
+                                                hr = filterGraph.AddFilter(Vmr, "Video1");
+                                                DsError.ThrowExceptionForHR(hr);
+                                                hr = filterGraph.AddFilter(Vmr2, "Video2");
+                                                DsError.ThrowExceptionForHR(hr);
+                                                try
+                                                {
+                                                    // An IBasicAudio volume of 0 is full volume; the
+                                                    // scale runs from -10000 up to 0 in hundredths of a
+                                                    // decibel. If creating the renderer throws, the
+                                                    // graph is built without sound.
+                                                    soundRenderer = new DSoundRender() as IBaseFilter;
+                                                    ((IBasicAudio) soundRenderer).put_Volume(0);
+                                                }
+                                                catch
+                                                {
+                                                }
+                                                if (soundRenderer != null)
+                                                {
+                                                    hr = filterGraph.AddFilter(soundRenderer, "audio");
+                                                    DsError.ThrowExceptionForHR(hr);
+                                                }
+
+                                                Config = (IVMRFilterConfig9) Vmr;
+                                                hr = Config.SetRenderingMode(VMR9Mode.Windowless);
+                                                DsError.ThrowExceptionForHR(hr);
+
+                                                // Without a custom allocator, Vmr draws into the
+                                                // output window and Vmr2 into the preview PictureBox.
+                                                // Both are letterboxed to the output size.
+                                                if (allocator == null)
+                                                {
+                                                    Wc = (IVMRWindowlessControl9) Vmr;
+                                                    IntPtr winHandle = GraphicsOutput.GetHandle();
+                                                    hr = Wc.SetVideoClippingWindow(winHandle);
+                                                    DsError.ThrowExceptionForHR(hr);
+                                                    hr =
+                                                        Wc.SetVideoPosition(null,
+                                                                            new DsRect(0, 0, GraphicsOutput.Width,
+                                                                                       GraphicsOutput.Height));
+                                                    DsError.ThrowExceptionForHR(hr);
+                                                    hr = Wc.SetAspectRatioMode(VMR9AspectRatioMode.LetterBox);
+                                                    DsError.ThrowExceptionForHR(hr);
+
+                                                    Config2 = (IVMRFilterConfig9)Vmr2;
+                                                    hr = Config2.SetRenderingMode(VMR9Mode.Windowless);
+                                                    DsError.ThrowExceptionForHR(hr);
+                                                    winHandle = GraphicsOutput.GetHandle();
+                                                    Wc2 = (IVMRWindowlessControl9) Vmr2;
+                                                    hr = Wc2.SetVideoClippingWindow(ActiveDisplay.PictureBox1.Handle);
+                                                    DsError.ThrowExceptionForHR(hr);
+                                                    hr =
+                                                        Wc2.SetVideoPosition(null,
+                                                                            new DsRect(0, 0, GraphicsOutput.Width,
+                                                                                       GraphicsOutput.Height));
+                                                    DsError.ThrowExceptionForHR(hr);
+                                                    hr = Wc2.SetAspectRatioMode(VMR9AspectRatioMode.LetterBox);
+                                                    DsError.ThrowExceptionForHR(hr);
+
+                                                    // The unrestricted RenderStream is tried first. Any
+                                                    // result other than S_OK, a success code included,
+                                                    // triggers a retry limited to video pins.
+                                                    hr = _captureGraphBuilder.RenderStream(null, null, srcFilter, null, Vmr);
+                                                    if (hr != 0)
+                                                    {
+                                                        hr = _captureGraphBuilder.RenderStream(null, MediaType.Video, srcFilter,
+                                                                                           null, Vmr);
+                                                    }
+                                                    DsError.ThrowExceptionForHR(hr);
+                                                    // The preview branch is only connected when
+                                                    // PreviewMedia is on, so toggling it takes effect
+                                                    // with the next video.
+                                                    if (PreviewMedia)
+                                                    {
+                                                        hr = _captureGraphBuilder.RenderStream(null, MediaType.Video, infTee, null, Vmr2);
+                                                        DsError.ThrowExceptionForHR(hr);
+                                                    }
+                                                }
+                                                else
+                                                {
+                                                    // With the custom allocator the roles swap. Vmr
+                                                    // shows the preview in the PictureBox, and Vmr2,
+                                                    // renderless with two streams, feeds the output
+                                                    // through the allocator.
+                                                    Wc = (IVMRWindowlessControl9) Vmr;
+                                                    hr = Wc.SetVideoClippingWindow(ActiveDisplay.PictureBox1.Handle);
+                                                    DsError.ThrowExceptionForHR(hr);
+                                                    hr = Wc.SetVideoPosition(null,
+                                                                             DsRect.FromRectangle(
+                                                                                                  ActiveDisplay.PictureBox1.ClientRectangle));
+                                                    DsError.ThrowExceptionForHR(hr);
+                                                    hr = Wc.SetAspectRatioMode(VMR9AspectRatioMode.LetterBox);
+                                                    DsError.ThrowExceptionForHR(hr);
+
+                                                    Config2 = (IVMRFilterConfig9) Vmr2;
+                                                    hr = Config2.SetRenderingMode(VMR9Mode.Renderless);
+                                                    DsError.ThrowExceptionForHR(hr);
+                                                    hr = Config2.SetNumberOfStreams(2);
+                                                    DsError.ThrowExceptionForHR(hr);
+                                                    IVMRSurfaceAllocatorNotify9 notify = (IVMRSurfaceAllocatorNotify9) Vmr2;
+                                                    IntPtr devicePtr = new IntPtr(-1394823972);
+                                                    // The allocator and the renderer are registered with
+                                                    // each other in both directions before any stream is
+                                                    // connected.
+                                                    hr = notify.AdviseSurfaceAllocator(devicePtr, allocator);
+                                                    DsError.ThrowExceptionForHR(hr);
+                                                    hr = allocator.AdviseNotify(notify);
+                                                    DsError.ThrowExceptionForHR(hr);
+                                                    hr = _captureGraphBuilder.RenderStream(null, null, srcFilter, null, Vmr2);
+                                                    if (hr != 0)
+                                                    {
+                                                        hr = _captureGraphBuilder.RenderStream(null, MediaType.Video, srcFilter,
+                                                                                                null, Vmr2);
+                                                    }
+                                                    DsError.ThrowExceptionForHR(hr);
+                                                    if (PreviewMedia)
+                                                    {
+                                                        hr = _captureGraphBuilder.RenderStream(null, MediaType.Video, infTee, null, Vmr);
+                                                        DsError.ThrowExceptionForHR(hr);
+                                                    }
+                                                }
+                                            }
+                                            // Audio is optional. A file whose sound will not connect
+                                            // still plays, silently.
+                                            if (soundRenderer != null)
+                                            {
+                                                try
+                                                {
+                                                    hr = _captureGraphBuilder.RenderStream(null, MediaType.Audio, srcFilter,
+                                                                                           null, soundRenderer);
+                                                    DsError.ThrowExceptionForHR(hr);
+                                                }
+                                                catch (COMException)
+                                                {
+                                                }
+                                            }
+                                            mediaEvt = filterGraph as IMediaEventEx;
+                                            mediaSeek = filterGraph as IMediaSeeking;
+                                            mediaCtrl = filterGraph as IMediaControl;
+                                            long stop = 0;
+                                            // The play range is the whole file, from 0 to its reported
+                                            // duration.
+                                            mediaSeek.GetDuration(out stop);
+                                            mediaSeek.SetPositions(0L, AMSeekingSeekingFlags.AbsolutePositioning, stop,
+                                                                   AMSeekingSeekingFlags.AbsolutePositioning);
+                                            ActiveDisplay.PictureBox1.MediaEvt = mediaEvt;
+                                            // Graph events are posted as window messages to the
+                                            // preview PictureBox, which is also handed the event
+                                            // interface. StopAnimation detaches with a zero window and
+                                            // the same message number.
+                                            mediaEvt.SetNotifyWindow(ActiveDisplay.PictureBox1.Handle,
+                                                                     49152,
+                                                                     IntPtr.Zero);
+
+                                            VideoDone = false;
+                                            mediaCtrl.Run();
+                                            isVideoPaused = false;
+                                            // In a sequence, the item's display time counts from when
+                                            // playback actually starts, not from when the video was
+                                            // requested.
+                                            currentSequenceFrameStart = DateTime.Now;
+                                            startingAnimation = false;
+
+                                            if (currentSequence == null)
+                                            {
+                                                // Replaces the "Loading Video" label once playback
+                                                // runs, except inside a sequence.
+                                                ActiveDisplay.SetItemText(string.Format("Video: {0}",
+                                                                                        Path.GetFileName(
+                                                                                                         currentVideoFileName)));
                                             }
                                         }
-                                        mediaEvt = filterGraph as IMediaEventEx;
-                                        mediaSeek = filterGraph as IMediaSeeking;
-                                        mediaCtrl = filterGraph as IMediaControl;
-                                        long stop = 0;
-                                        // The play range is the whole file, from 0 to its reported
-                                        // duration.
-                                        mediaSeek.GetDuration(out stop);
-                                        mediaSeek.SetPositions(0L, AMSeekingSeekingFlags.AbsolutePositioning, stop,
-                                                               AMSeekingSeekingFlags.AbsolutePositioning);
-                                        ActiveDisplay.PictureBox1.MediaEvt = mediaEvt;
-                                        // Graph events are posted as window messages to the
-                                        // preview PictureBox, which is also handed the event
-                                        // interface. StopAnimation detaches with a zero window and
-                                        // the same message number.
-                                        mediaEvt.SetNotifyWindow(ActiveDisplay.PictureBox1.Handle,
-                                                                 49152,
-                                                                 IntPtr.Zero);
-
-                                        VideoDone = false;
-                                        mediaCtrl.Run();
-                                        isVideoPaused = false;
-                                        // In a sequence, the item's display time counts from when
-                                        // playback actually starts, not from when the video was
-                                        // requested.
-                                        currentSequenceFrameStart = DateTime.Now;
-                                        startingAnimation = false;
-
-                                        if (currentSequence == null)
+                                        catch (COMException)
                                         {
-                                            // Replaces the "Loading Video" label once playback
-                                            // runs, except inside a sequence.
-                                            ActiveDisplay.SetItemText(string.Format("Video: {0}",
-                                                                                    Path.GetFileName(
-                                                                                                     currentVideoFileName)));
+                                            // A file the graph cannot render shows missing.jpg,
+                                            // as a missing file does, and the graph built so far
+                                            // is released.
+                                            startingAnimation = false;
+                                            SetCurrentGraphicInternal("missing.jpg",
+                                                                      ImageDisplayMode.Zoom,
+                                                                      ImageAlignment.Center, Point.Empty,
+                                                                      1.0f, Color.Black, 1.0f);
+                                            break;
                                         }
                                     }
 
@@ -1990,6 +2042,7 @@ namespace Welvanix.DisplayLink.CentralCore
                                         {
                                             GraphicsOutput.DisplayBitmap(bitmap, redNormValue);
                                         }
+                                        bitmap.Dispose();
                                     }
                                 }
                             }

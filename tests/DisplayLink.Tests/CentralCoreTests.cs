@@ -159,6 +159,9 @@ namespace DisplayLink.Tests
             var defaults = QuickMessages.LoadFromFile(file);
             Assert.Equal(10, defaults.Count);
             Assert.All(defaults, m => Assert.Equal("", m.MessageText));
+
+            Core().InitializeQuickMessages();
+            Assert.All(Core().ActiveQuickMessages, m => Assert.Equal("", m.MessageText));
         }
 
         [Theory]
@@ -399,6 +402,8 @@ namespace DisplayLink.Tests
                 c.SendGraphicToGraphicsOutput(1, Media("red.png", color: Color.Red), ImageDisplayMode.Crop, ImageAlignment.Center, Point.Empty, 1f, Color.Black, 1f, false);
                 c.SendTemplateToGraphicsOutput(1, Media("overlay.tpl", "<template><text x='0' y='0' width='80' height='80' background='Lime' /></template>"), true);
                 Assert.True(WaitFor(() => Row(overlay) == "lime,lime,clear" && Row(output.GetBitmap()) == "red,red,red"));
+                c.SendTemplateToGraphicsOutput(1, Media("none.tpl"), true);
+                Assert.True(WaitFor(() => Row(overlay) == "black,grey,black"));
                 c.SendGraphicToGraphicsOutput(1, Media("blue.png", color: Color.Blue), ImageDisplayMode.Crop, ImageAlignment.Center, Point.Empty, 1f, Color.Black, 2f, true);
                 Assert.True(WaitFor(() => Row(overlay) == "blue,blue,blue" && Row(output.GetBitmap()) == "red,red,red"));
                 Assert.Equal(2f, typeof(GraphicsOutputManager).GetField("overlayRedNormValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c.ActiveGraphicsOutputs[1]));
@@ -410,6 +415,40 @@ namespace DisplayLink.Tests
                 Assert.True(WaitFor(() => Row(overlay) == "clear,clear,clear"));
                 Assert.Equal("black,black,black", Row(output.GetBitmap()));
                 Assert.False(c.ClearGraphicsOutput(2));
+            }
+        }
+
+        [Fact]
+        public void TheOverlayLayerAndTheBackgroundRunOnTheirOwn()
+        {
+            lock (sync)
+            {
+                var c = Core();
+                var overlayTemplate = Media("overlay.tpl", "<template><text x='0' y='0' width='80' height='80' background='Lime' /></template>");
+                // An output whose background has never been started still draws its overlay.
+                var info = c.OutputModules["Overlay Output"];
+                int added = c.ActivateGraphicsOutput(info.ModuleName, info.ModuleTypeName, 160, 80, 23, OutputColor.RGB, "New", Point.Empty, 3, 0, true);
+                try
+                {
+                    var overlay = (Bitmap)typeof(OverlayOutput).GetField("overlayBmp", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c.ActiveGraphicsOutputs[added].GraphicsOutput);
+                    c.SendTemplateToGraphicsOutput(added, overlayTemplate, true);
+                    Assert.True(WaitFor(() => Row(overlay) == "lime,lime,clear"));
+                }
+                finally
+                {
+                    c.DeactivateGraphicsOutput(added);
+                }
+
+                // An overlay item sent during the sequence's final fade leaves the fade to end the sequence.
+                var seq = new GraphicSequence { LoopIterations = 1, FinalTransition = Transition.Fade, FinalTransitionTime = TimeSpan.FromMilliseconds(1500) };
+                seq.Add(new GraphicSequenceItem { FileName = Media("red.png", color: Color.Red), ItemType = SequenceItemType.Graphic, DurationTime = TimeSpan.FromMilliseconds(300), ImageDisplayInfo = new ImageDisplayInfo { ImageDisplayMode = ImageDisplayMode.Crop } });
+                seq.SaveToFile(Media("fade.seq"));
+                var manager = c.ActiveGraphicsOutputs[1];
+                var frame = typeof(GraphicsOutputManager).GetField("currentSequenceFrame", BindingFlags.NonPublic | BindingFlags.Instance);
+                c.SendSequenceToGraphicsOutput(1, Media("fade.seq"));
+                Assert.True(WaitFor(() => (int)frame.GetValue(manager) == 1));
+                c.SendTemplateToGraphicsOutput(1, overlayTemplate, true);
+                Assert.True(WaitFor(() => manager.DisplayMode == DisplayMode.None && Row(manager.GraphicsOutput.GetBitmap()) == "black,black,black"));
             }
         }
 
@@ -476,6 +515,14 @@ namespace DisplayLink.Tests
                 var c = Core();
                 Assert.True(c.SendVideoToGraphicsOutput(0, Media("clip.avi", "not a real video")));
                 Assert.True(WaitFor(() => c.ActiveGraphicsOutputs[0].DisplayMode == DisplayMode.Animation && Row(OutputBitmap(0)) == "black,black,black"));
+                var panel = c.ActiveGraphicsOutputs[0].ActiveDisplay;
+                foreach (var zoom in new[] { "ToolStripMenuItemZoomDouble", "ToolStripMenuItemZoomNormal" })
+                {
+                    ((ToolStripMenuItem)typeof(ActiveDisplayPanel).GetField(zoom, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel)).PerformClick();
+                    Assert.True(WaitFor(() => !c.ActiveGraphicsOutputs[0].VideoResize));
+                    var graph = (DirectShowLib.FilterGraph)typeof(GraphicsOutputManager).GetField("filterGraph", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c.ActiveGraphicsOutputs[0]);
+                    Assert.Equal(panel.PictureBox1.ClientSize, graph.WindowPosition.Size);
+                }
                 c.SendVideoToGraphicsOutput(0, Media("none.avi"));
                 Assert.True(WaitFor(() => Row(OutputBitmap(0)) == "black,grey,black"));
                 c.SendTemplateToGraphicsOutput(0, BlueTemplate, false);
