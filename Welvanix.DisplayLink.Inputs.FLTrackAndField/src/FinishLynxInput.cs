@@ -154,63 +154,68 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 
 		public string GetDataItem(string code, int? source, int? index, string options)
 		{
-			var tail = code.Substring(code.Length - 2, 2);
-			var idx = TranslateModule(index.GetValueOrDefault());
-			switch (tail)
+			// The results are replaced on the serial port's thread; the lock keeps a result from being
+			// read while they are.
+			lock (_results)
 			{
-				case "LN":
-					if (idx != -1 && idx < Results.Count)
-					{
-						return _results[idx].Lane;
-					}
-					else
-					{
-						return string.Empty;
-					}
-				case "PL":
-					if (idx != -1 && idx < Results.Count)
-					{
-						return _results[idx].Rank;
-					}
-					else
-					{
-						return string.Empty;
-					}
-				case "TM":
-					if (idx != -1 && idx < Results.Count)
-					{
-						return _results[idx].Time;
-					}
-					else
-					{
-						return string.Empty;
-					}
-				case "NM":
-					if (idx != -1 && idx < Results.Count)
-					{
-						return _results[idx].LastName;
-					}
-					else
-					{
-						return string.Empty;
-					}
-				case "AF":
-					if (idx != -1 && idx < Results.Count)
-					{
-						return _results[idx].Team;
-					}
-					else
-					{
-						return string.Empty;
-					}
-				case "ET":
-					return EventTitle;
-				case "OF":
-					return ResultsOfficial;
-				case "RT":
-					return RunningTime;
+				var tail = code.Substring(code.Length - 2, 2);
+				var idx = TranslateModule(index.GetValueOrDefault());
+				switch (tail)
+				{
+					case "LN":
+						if (idx != -1 && idx < Results.Count)
+						{
+							return _results[idx].Lane;
+						}
+						else
+						{
+							return string.Empty;
+						}
+					case "PL":
+						if (idx != -1 && idx < Results.Count)
+						{
+							return _results[idx].Rank;
+						}
+						else
+						{
+							return string.Empty;
+						}
+					case "TM":
+						if (idx != -1 && idx < Results.Count)
+						{
+							return _results[idx].Time;
+						}
+						else
+						{
+							return string.Empty;
+						}
+					case "NM":
+						if (idx != -1 && idx < Results.Count)
+						{
+							return _results[idx].LastName;
+						}
+						else
+						{
+							return string.Empty;
+						}
+					case "AF":
+						if (idx != -1 && idx < Results.Count)
+						{
+							return _results[idx].Team;
+						}
+						else
+						{
+							return string.Empty;
+						}
+					case "ET":
+						return EventTitle;
+					case "OF":
+						return ResultsOfficial;
+					case "RT":
+						return RunningTime;
+				}
+				return string.Empty;
 			}
-			return string.Empty;
 		}
 
 		internal override void SetupComPort(string portName)
@@ -283,19 +288,22 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 			}
 			var numLines = (str.Length - 39)/70;
 			_results.RaiseListChangedEvents = false;
-			Results.Clear();
-			for (var i = 0; i < numLines; i++)
+			lock (_results)
 			{
-				var lineStart = 38 + i*70;
-				var line = new FLResultLine
+				Results.Clear();
+				for (var i = 0; i < numLines; i++)
 				{
-					Rank = str.SafeSubString(lineStart, 3).Trim(),
-					LastName = str.SafeSubString(lineStart + 3, 40).Trim(),
-					Lane = str.SafeSubString(lineStart + 43, 2).Trim(),
-					Team = str.SafeSubString(lineStart + 45, 16).Trim(),
-					Time = str.SafeSubString(lineStart + 61, 9).Trim()
-				};
-				Results.Add(line);
+					var lineStart = 38 + i*70;
+					var line = new FLResultLine
+					{
+						Rank = str.SafeSubString(lineStart, 3).Trim(),
+						LastName = str.SafeSubString(lineStart + 3, 40).Trim(),
+						Lane = str.SafeSubString(lineStart + 43, 2).Trim(),
+						Team = str.SafeSubString(lineStart + 45, 16).Trim(),
+						Time = str.SafeSubString(lineStart + 61, 9).Trim()
+					};
+					Results.Add(line);
+				}
 			}
 			_results.RaiseListChangedEvents = true;
 			_results.ResetBindings();

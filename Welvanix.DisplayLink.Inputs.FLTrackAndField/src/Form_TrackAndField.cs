@@ -51,9 +51,11 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 			_changed = false;
 			labelFLEvent.Text = _input.FinishLynxInput.EventTitle + "  " + _input.FinishLynxInput.ResultsOfficial;
 			labelFLTime.Text = _input.FinishLynxInput.RunningTime;
-			dataGridViewFL.DataSource = _flResults.Cast<FLResultLine>().ToList();
+			lock (_flResults)
+				dataGridViewFL.DataSource = _flResults.Cast<FLResultLine>().ToList();
 			labelHTEvent.Text = _input.HyTekTrackInput.EventTitle + "  " + _input.HyTekTrackInput.ResultDescription;
-			dataGridViewHT.DataSource = _htResults.Cast<HTResultLine>().ToList();
+			lock (_htResults)
+				dataGridViewHT.DataSource = _htResults.Cast<HTResultLine>().ToList();
 		}
 	}
 }

@@ -53,19 +53,24 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 				return EventTitle;
 			if (tail == "RD")
 				return ResultDescription;
-			var idx = TranslateModule(index.GetValueOrDefault());
-			if (idx == -1 || idx >= Results.Count)
-				return string.Empty;
-			switch (tail)
+			// The results are replaced on the serial port's thread; the lock keeps a result from being
+			// read while they are.
+			lock (_results)
 			{
-				case "PL":
-					return _results[idx].Place;
-				case "NM":
-					return _results[idx].Name;
-				case "AF":
-					return _results[idx].Team;
-				case "TM":
-					return _results[idx].Result;
+				var idx = TranslateModule(index.GetValueOrDefault());
+				if (idx == -1 || idx >= Results.Count)
+					return string.Empty;
+				switch (tail)
+				{
+					case "PL":
+						return _results[idx].Place;
+					case "NM":
+						return _results[idx].Name;
+					case "AF":
+						return _results[idx].Team;
+					case "TM":
+						return _results[idx].Result;
+				}
 			}
 			return string.Empty;
 		}

@@ -119,6 +119,9 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 
 		private void DataRcvd(object sender, SerialDataReceivedEventArgs e)
 		{
+			// A data event can still arrive after the port was closed.
+			if (!((SerialPort) sender).IsOpen)
+				return;
 			var readBuffer = new byte[((SerialPort) sender).BytesToRead];
 			((SerialPort) sender).Read(readBuffer, 0, readBuffer.Length);
 			ProcessBytes(readBuffer);
@@ -212,9 +215,12 @@ namespace Welvanix.DisplayLink.Inputs.FLTrackAndField
 		protected void ReplaceResults(IEnumerable<TLine> lines)
 		{
 			_results.RaiseListChangedEvents = false;
-			_results.Clear();
-			foreach (var line in lines)
-				_results.Add(line);
+			lock (_results)
+			{
+				_results.Clear();
+				foreach (var line in lines)
+					_results.Add(line);
+			}
 			_results.RaiseListChangedEvents = true;
 			_results.ResetBindings();
 			FirstTimeDisplayed = true;

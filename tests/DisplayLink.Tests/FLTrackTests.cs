@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using System.Threading.Tasks;
 using Welvanix.DisplayLink.CentralCore;
 using Welvanix.DisplayLink.Inputs.FLTrackAndField;
 using Welvanix.DisplayLink.Interfaces.DataInput;
@@ -81,6 +84,42 @@ namespace DisplayLink.Tests
             input.ResultsPerFrame = 2;
             input.DisplayTime = 0;
             Assert.Equal(expectedPlace, input.GetDataItem("FLHT_HT_PL", null, index, null));
+        }
+
+        /// <summary>Results read on the display's thread while the same packet keeps arriving are always whole.</summary>
+        [Fact]
+        public void ResultsReadWhileTheyAreReplacedAreWhole()
+        {
+            InputTestCore.Get();
+            var finishLynx = new FinishLynxInput("");
+            var hyTek = new HyTekTrackInput("");
+            var packets = new Dictionary<TrackAndFieldInputBase, byte[]>
+            {
+                { finishLynx, FinishLynx('0', "Final".PadRight(30) + FinishLynxLine("1", "A", "4", "T", "9.58") + FinishLynxLine("2", "B", "5", "T", "9.71")) },
+                { hyTek, HyTek("Title", "Desc", HyTekLine("1", "A", "T", "1"), HyTekLine("2", "B", "T", "2")) },
+            };
+            foreach (var input in packets)
+                input.Key.ProcessBytes(input.Value);
+            var end = DateTime.Now.AddSeconds(1);
+            var writer = Task.Run(() =>
+            {
+                while (DateTime.Now < end)
+                    foreach (var input in packets)
+                        input.Key.ProcessBytes(input.Value);
+            });
+            while (DateTime.Now < end)
+                Assert.Equal("B|B", finishLynx.GetDataItem("FLHT_FL_NM", null, 2, null) + "|" + hyTek.GetDataItem("FLHT_HT_NM", null, 2, null));
+            writer.Wait();
+        }
+
+        [Fact]
+        public void DataArrivingAfterThePortClosedIsLeft()
+        {
+            InputTestCore.Get();
+            var input = new FinishLynxInput("");
+            var port = typeof(TrackAndFieldInputBase).GetField("IncPort", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(input);
+            typeof(TrackAndFieldInputBase).GetMethod("DataRcvd", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(input, new[] { port, null });
+            Assert.Empty(input.Results);
         }
 
         [Fact]
