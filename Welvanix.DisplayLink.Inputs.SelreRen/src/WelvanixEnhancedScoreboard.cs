@@ -297,11 +297,11 @@ namespace Welvanix.DisplayLink.Inputs.SelreRen
 
         private void DataRcvd(object sender, SerialDataReceivedEventArgs e)
         {
-            var data = new byte[incPort.BytesToRead];
             if (!incPort.IsOpen)
             {
                 return;
             }
+            var data = new byte[incPort.BytesToRead];
 
             incPort.Read(data, 0, data.Length);
             ProcessBytes(data);

@@ -1039,10 +1039,10 @@ namespace Welvanix.DisplayLink.Inputs.ZalbeTra {
         /// incomingData, but the length byte is not.
         /// </summary>
         private void DataRcvd(object sender, SerialDataReceivedEventArgs e) {
-            var buffer = new byte[incPort.BytesToRead];
             if (incPort.IsOpen == false) {
                 return;
             }
+            var buffer = new byte[incPort.BytesToRead];
             incPort.Read(buffer, 0, buffer.Length);
             ProcessBytes(buffer);
         }

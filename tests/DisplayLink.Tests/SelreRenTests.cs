@@ -160,6 +160,13 @@ namespace DisplayLink.Tests
         }
 
         [Fact]
+        public void DataArrivingAfterThePortClosedIsLeft()
+        {
+            using (var board = new WelvanixEnhancedScoreboard(null))
+                typeof(WelvanixEnhancedScoreboard).GetMethod("DataRcvd", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(board, new object[] { null, null });
+        }
+
+        [Fact]
         public void CryptoServiceRoundTripsWithItsSecretOnly()
         {
             var crypto = new CryptoService();

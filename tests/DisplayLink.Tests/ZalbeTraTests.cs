@@ -164,6 +164,10 @@ namespace DisplayLink.Tests
         }
 
         [Fact]
+        public void DataArrivingAfterThePortClosedIsLeft() =>
+            module.Scoreboard.GetType().GetMethod("DataRcvd", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(module.Scoreboard, new object[] { null, null });
+
+        [Fact]
         public void ThroughTheCoreTheLicensedModuleAnswersWhatTheConsoleSent()
         {
             var core = InputTestCore.Get();
