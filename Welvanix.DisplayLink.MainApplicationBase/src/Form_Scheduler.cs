@@ -228,11 +228,11 @@ public partial class Form_Scheduler : DockContent
 	XElement root = XElement.Load(path);
 	var endUsers = from end_user in root.Descendants("Appointment")
 		       select end_user;
-	// One try covers the whole loop. A malformed or missing element stops loading at that
-	// appointment, and those added before it stay on the calendar.
-	try
+	// Each appointment has its own try. One with a malformed or missing element is skipped, and
+	// the others are still loaded.
+	foreach (XElement eApt in endUsers)
 	{
-	    foreach (XElement eApt in endUsers)
+	    try
 	    {
 		Appointment apt = new Appointment();
 		apt.Start = DateTime.Parse(eApt.Element("Start").Value);
@@ -266,9 +266,9 @@ public partial class Form_Scheduler : DockContent
 		}
 		dlc.ScheduledEvents.Add(apt);
 	    }
-	}
-	catch (Exception)
-	{
+	    catch (Exception)
+	    {
+	    }
 	}
     }
 

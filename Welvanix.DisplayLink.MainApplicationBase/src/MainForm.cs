@@ -221,7 +221,7 @@ namespace Welvanix.DisplayLink.MainApplicationBase
 
         private void RepopulateActiveDisplays(object sender, EventArgs e)
         {
-            foreach (var outputManager in this.core.ActiveGraphicsOutputs)
+            foreach (var outputManager in this.allActiveDisplays == null ? Enumerable.Empty<CentralCore.GraphicsOutputManager>() : this.core.ActiveGraphicsOutputs)
             {
                 this.allActiveDisplays.Controls.Add(outputManager.ActiveDisplay);
 
@@ -236,8 +236,8 @@ namespace Welvanix.DisplayLink.MainApplicationBase
                 }
             }
 
-            this.libraryForm.RepopulateSendToMenuItems();
-            this.editorForm.SetTemplateSize();
+            this.libraryForm?.RepopulateSendToMenuItems();
+            this.editorForm?.SetTemplateSize();
         }
 
         /// <summary>

@@ -144,6 +144,11 @@ namespace DisplayLink.Tests
             Assert.Equal(new[] { "events:red.png=" + Path.Combine(data, "red.png"), "events:LIVE VIDEO (2)=*VIDEO(2)" }, seen);
             seen = Run(data, nameof(Reschedule));
             Assert.Equal("events:LIVE VIDEO (2)=*VIDEO(2)", seen[0]);
+
+            // An appointment that cannot be read is left out; the ones after it are still loaded.
+            string file = Path.Combine(data, "Welvanix", "DisplayLink", "Scheduler.xml");
+            File.WriteAllText(file, File.ReadAllText(file).Replace("<Appointment>", "<Appointment><Start>none</Start></Appointment><Appointment>"));
+            Assert.Equal(new[] { "events:LIVE VIDEO (2)=*VIDEO(2)" }, Run(data, nameof(SeeEvents)));
         }
 
         static void SeeEvents(Driver d) =>
@@ -177,6 +182,9 @@ namespace DisplayLink.Tests
             });
             SeeEvents(d);
         }
+
+        /// <summary>The core's outputs set up again, as after a change of settings.</summary>
+        static void OutputsAgain(Driver d) => d.Ui(() => DisplayLinkCore.GetDisplayLinkCore().InitializeOutputModules());
 
         [Fact]
         public void QuickMessagesAreEditedSentAndKeptForTheNextStart()

@@ -130,8 +130,8 @@ namespace DisplayLink.Tests
         {
             string data = NewDataFolder();
             WriteOutputConfig(data, "DisplayLinkLite.xml");
-            string[] seen = Run(data, "/lite", "look", "click:Settings", "look", "close");
-            Assert.DoesNotContain(seen, s => s.StartsWith("terms") || s.StartsWith("ask"));
+            string[] seen = Run(data, "/lite", "look", "click:Settings", "look", "script:OutputsAgain", "close");
+            Assert.DoesNotContain(seen, s => s.StartsWith("terms") || s.StartsWith("ask") || s.StartsWith("error"));
             Assert.Equal("status:Help|Tips|About", Seen(seen, "status"));
             Assert.Equal("buttons:Settings|Scoreboard", seen.First(s => s.StartsWith("buttons:")));
             Assert.Equal("contents:Buttons=DockLeft|Settings=Document", Seen(seen, "contents"));
